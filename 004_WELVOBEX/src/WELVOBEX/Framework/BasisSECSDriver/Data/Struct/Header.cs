@@ -1,0 +1,253 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using AppResources;
+
+namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
+{
+    public partial class Header : IDisposable
+    {
+        private string msgName;
+
+        private byte stream;
+
+        private byte function;
+
+        private bool isWait;
+
+        private bool autoReply;
+
+        private ushort deviceId;
+
+        private string direction;
+
+        private string description;
+
+        private bool reverseByteOrder;
+
+        private DateTime timestamp;
+
+        private byte[] data;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        ~Header()
+        {
+            // Dispose only drops references, so running it from the finalizer touches no other
+            // objects.
+            Dispose();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Dispose()
+        {
+            data = null;
+            msgName = null;
+            direction = null;
+            description = null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Header Clone()
+        {
+            // Only name, stream, function and wait flag go through the constructor; device id,
+            // auto reply, timestamp and byte order are not copied here.
+            var o =
+                new Header((string)
+                    msgName.Clone(),
+                    stream,
+                    function, isWait
+                    );
+            o.Description = Description;
+            o.Direction = Direction;
+            // The raw bytes are copied so changes to the clone do not reach this header; a null
+            // name or data throws here.
+            o.SetData((byte[])GetData().Clone());
+            return o;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void SetMessageLength(uint value)
+        {
+            // The value written is the raw header array length plus the given value minus the four
+            // length bytes themselves, e.g. a 14-byte array and 20 more bytes give 30.
+            var o = Convert.ToUInt32(data.Length + value - 4);
+            // BitConverter writes in machine byte order, so the reverse below is what produces the
+            // other byte order when reverseByteOrder is set.
+            BitConverter.GetBytes(o).CopyTo(data, 0);
+            if (reverseByteOrder) Array.Reverse(data, 0, 4);
+        }
+
+        internal ushort DeviceID
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return deviceId;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                deviceId = value;
+                // The device id is split high byte first into data[4] and data[5], e.g. 300 gives
+                // 1 and 44.
+                data.SetValue(Convert.ToByte(deviceId / 256), 4);
+                // This reads data[4] back, so the high byte must be written before this line.
+                data.SetValue(Convert.ToByte(deviceId - 256 * data[4]), 5);
+            }
+        }
+
+        public uint SystemByte
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                // The bytes are reversed in place to read them and reversed again below, so the
+                // array ends unchanged, though it is not guarded against concurrent readers.
+                if (reverseByteOrder) Array.Reverse(data, 10, 4);
+                var o = BitConverter.ToUInt32(data, 10);
+                if (reverseByteOrder) Array.Reverse(data, 10, 4);
+                return o;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                // Bytes 10 to 13 hold the system bytes, so data must be at least 14 long or this
+                // throws.
+                BitConverter.GetBytes(value).CopyTo(data, 10);
+                if (reverseByteOrder) Array.Reverse(data, 10, 4);
+            }
+        }
+
+        public bool AutoReply
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return autoReply;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                autoReply = value;
+            }
+        }
+
+        public string Description
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return description;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                description = value;
+            }
+        }
+
+        public string Direction
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return direction;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                direction = value;
+            }
+        }
+
+        public string MsgName
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return msgName;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                msgName = value;
+            }
+        }
+
+        public byte Stream
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return stream;
+            }
+        }
+
+        public byte Function
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return function;
+            }
+        }
+
+        public bool IsWait
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return isWait;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                isWait = value;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal byte[] GetData()
+        {
+            return data;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void SetData(byte[] value)
+        {
+            data = value;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal DateTime GetTimestamp()
+        {
+            return timestamp;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void SetTimestamp(DateTime value)
+        {
+            timestamp = value;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal string FormatReport()
+        {
+            var o = ProtocolStrings.GetString(1014);
+            return string.Format(
+                o,
+                MsgName,
+                Description,
+                DeviceID,
+                Direction,
+                Stream,
+                Function,
+                SystemByte,
+                Convert.ToString(!IsWait),
+                GetTimestamp().ToString(ProtocolStrings.GetString(1620))
+                );
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+
+namespace WELVOBEX.Framework.BasisSECSDriver.Exceptions
+{
+    /// <summary>
+    /// Thrown without a message or inner exception, so catchers can rely only on the type to
+    /// identify the failure.
+    /// </summary>
+    public class InvalidException : Exception
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public InvalidException()
+        {
+        }
+    }
+}
