@@ -5,6 +5,7 @@ using System.Reflection;
 using WELVOBEX.Framework.BasisSECSDriver;
 using WELVOBEX.Framework.BasisSECSDriver.Data.Struct;
 using WELVOBEX.Framework.BasisSECSDriver.Data.Struct.DataEntity;
+using DataEntity = WELVOBEX.Framework.BasisSECSDriver.Data.Struct.DataEntity;
 
 
 namespace SecsDecoding

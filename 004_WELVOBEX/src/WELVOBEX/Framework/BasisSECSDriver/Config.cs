@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Xml.Serialization;
 using System.Net;
+using System.Reflection;
+using System.Xml;
 
 namespace WELVOBEX.Framework.BasisSECSDriver
 {
@@ -37,6 +39,35 @@ namespace WELVOBEX.Framework.BasisSECSDriver
             AutoSendS9Fx = true;
             // The receive buffer size is in bytes.
             RecvBufferSize = 1024;
+        }
+
+        /// <summary>
+        /// 설정 XML Node로부터 생성 (Save가 쓰는 형식)
+        /// </summary>
+        /// <param name="pNode">Config XML Node</param>
+        public Config(XmlNode pNode) : this()
+        {
+            CopyFrom((Config)new XmlSerializer(typeof(Config)).Deserialize(new XmlNodeReader(pNode)));
+        }
+
+        /// <summary>
+        /// 설정 파일로부터 생성 (Save가 쓰는 형식)
+        /// </summary>
+        /// <param name="pFileName">파일 경로</param>
+        public Config(string pFileName) : this()
+        {
+            using (StreamReader reader = new StreamReader(pFileName))
+            {
+                CopyFrom((Config)new XmlSerializer(typeof(Config)).Deserialize(reader));
+            }
+        }
+
+        private void CopyFrom(Config pSource)
+        {
+            foreach (PropertyInfo property in typeof(Config).GetProperties())
+            {
+                property.SetValue(this, property.GetValue(pSource, null), null);
+            }
         }
 
         #region [Type]

@@ -97,7 +97,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
             // views, so it must be paired with an earlier List call that had a positive count.
             if (pIntLength < 0)
             {
-                if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                 {
                     LogSecs2Item(pStrDest, pDataType, pIntLength, string.Empty);
                 }
@@ -191,7 +191,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
             // list.
             if (pIntLength <=0)
             {
-                if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                 {
                     LogSecs2Item(pStrDest, pDataType, pIntLength, string.Empty);
                 }
@@ -209,7 +209,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                 // level in the text views, and the child items supply the bytes.
                 case (byte)DataEntity.DataItem.eDataType.List:
                     {
-                        if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                        if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                         {
                             LogSecs2Item(pStrDest, pDataType, pIntLength, string.Empty);
                         }
@@ -220,7 +220,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
                         break;
                     }
-                case (byte)DataEntity.DataItem.eDataType.A:
+                case (byte)DataEntity.DataItem.eDataType.Ascii:
                     {
                         // Text is encoded with Encoding.Default, the system ANSI code page. The
                         // header above used pIntLength, so the caller must pass the encoded byte
@@ -228,7 +228,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                         byte[] vByteDatas = Encoding.Default.GetBytes(Convert.ToString(pObjValue));
                         MsgData.AddRange(vByteDatas);
 
-                        if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                        if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                         {
                             LogSecs2Item(pStrDest, pDataType, pIntLength, Convert.ToString(pObjValue));
                         }
@@ -238,7 +238,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                         }
                         break;
                     }
-                case (byte)DataEntity.DataItem.eDataType.BOOLEAN:
+                case (byte)DataEntity.DataItem.eDataType.Bool:
                     {
                         // A single value and an array are told apart by the runtime type name
                         // ending in "[]". The same test is used in every numeric case below.
@@ -246,7 +246,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                         {
                             // Convert.ToByte on a bool gives 1 for true and 0 for false.
                             MsgData.Add(Convert.ToByte(Convert.ToBoolean(pObjValue)));
-                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                             {
                                 LogSecs2Item(pStrDest, pDataType, pIntLength, Convert.ToBoolean(pObjValue).ToString());
                             }
@@ -260,7 +260,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                             // When neither log is enabled, the else branch writes the same bytes
                             // without building text. Both branches must stay byte-for-byte
                             // identical.
-                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE || GetOwnerConfig().CreateXmlMessage == true)
+                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None || GetOwnerConfig().CreateXmlMessage == true)
                             {
                                 StringBuilder vValues;
                                 // This is an estimated capacity of about six characters per value,
@@ -281,7 +281,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                                     catch (Exception) { }
                                 }
 
-                                if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                                if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                                 {
                                     LogSecs2Item(pStrDest, pDataType, pIntLength, vValues.ToString().Trim());
                                 }
@@ -303,7 +303,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                     }
                 // BINARY, I1 and U1 are all one byte per element. Only I1 needs the signed
                 // conversion below.
-                case (byte)DataEntity.DataItem.eDataType.BINARY:
+                case (byte)DataEntity.DataItem.eDataType.Binary:
                 case (byte)DataEntity.DataItem.eDataType.I1:
                 case (byte)DataEntity.DataItem.eDataType.U1:
                     {
@@ -327,7 +327,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                                 MsgData.Add((byte)pObjValue);
                             }
 
-                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                             {
                                 LogSecs2Item(pStrDest, pDataType, pIntLength, pObjValue.ToString());
                             }
@@ -338,7 +338,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                         }
                         else
                         {
-                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE || GetOwnerConfig().CreateXmlMessage == true)
+                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None || GetOwnerConfig().CreateXmlMessage == true)
                             {
                                 StringBuilder vValues;
                                 // This is an estimated capacity of four characters per value, as
@@ -381,7 +381,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                                         catch (Exception) { }
                                     }
                                 }
-                                if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                                if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                                 {
                                     LogSecs2Item(pStrDest, pDataType, pIntLength, vValues.ToString().Trim());
                                 }
@@ -431,7 +431,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
                             MsgData.AddRange(vByteTemp);
 
-                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                             {
                                 LogSecs2Item(pStrDest, pDataType, pIntLength, pObjValue.ToString());
                             }
@@ -443,7 +443,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                         }
                         else
                         {
-                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE || GetOwnerConfig().CreateXmlMessage == true)
+                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None || GetOwnerConfig().CreateXmlMessage == true)
                             {
                                 StringBuilder vValues;
                                 // This is an estimated capacity of about six characters per 16-bit
@@ -492,7 +492,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                                         catch (Exception) { }
                                     }
                                 }
-                                if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                                if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                                 {
                                     LogSecs2Item(pStrDest, pDataType, pIntLength, vValues.ToString().Trim());
                                 }
@@ -552,7 +552,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
                             MsgData.AddRange(vByteTemp);
 
-                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                             {
                                 LogSecs2Item(pStrDest, pDataType, pIntLength, pObjValue.ToString());
                             }
@@ -563,7 +563,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                         }
                         else
                         {
-                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE || GetOwnerConfig().CreateXmlMessage == true)
+                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None || GetOwnerConfig().CreateXmlMessage == true)
                             {
                                 StringBuilder vValues;
                                 // This is an estimated capacity of eleven characters per 32-bit
@@ -628,7 +628,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                                         catch (Exception) { }
                                     }
                                 }
-                                if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                                if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                                 {
                                     LogSecs2Item(pStrDest, pDataType, pIntLength, vValues.ToString().Trim());
                                 }
@@ -698,7 +698,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
                             MsgData.AddRange(vByteTemp);
 
-                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                             {
                                 LogSecs2Item(pStrDest, pDataType, pIntLength, pObjValue.ToString());
                             }
@@ -709,7 +709,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                         }
                         else
                         {
-                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE || GetOwnerConfig().CreateXmlMessage == true)
+                            if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None || GetOwnerConfig().CreateXmlMessage == true)
                             {
                                 StringBuilder vValues;
                                 // This is an estimated capacity of twenty characters per 64-bit
@@ -771,7 +771,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                                         catch (Exception) { }
                                     }
                                 }
-                                if (GetOwnerConfig().SECS2Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                                if (GetOwnerConfig().SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                                 {
                                     LogSecs2Item(pStrDest, pDataType, pIntLength, vValues.ToString().Trim());
                                 }
@@ -865,9 +865,9 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                     }
                     break;
 
-                case (byte)DataEntity.DataItem.eDataType.BOOLEAN:
-                case (byte)DataEntity.DataItem.eDataType.BOOLEAN + 1:
-                case (byte)DataEntity.DataItem.eDataType.BOOLEAN + 2:
+                case (byte)DataEntity.DataItem.eDataType.Bool:
+                case (byte)DataEntity.DataItem.eDataType.Bool + 1:
+                case (byte)DataEntity.DataItem.eDataType.Bool + 2:
                     sLogListBody.Append("".PadLeft(INDEX_WIDTH) + "<BOOLEAN[" + pIntLength.ToString() + "] '" + pStrMsg + "'" + ">" + "</" + pStrDest + ">");
                     break;
 
@@ -982,7 +982,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
         {
             get
             {
-                if(GetOwnerConfig().SECS1Logger.LogApplyMode != Log.LogFrameWork.eLogTypeDetail.NONE)
+                if(GetOwnerConfig().SECS1Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                     return MsgData;
 
 

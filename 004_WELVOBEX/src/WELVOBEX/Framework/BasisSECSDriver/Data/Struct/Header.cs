@@ -31,6 +31,24 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
         private byte[] data;
 
+        /// <summary>
+        /// Builds the 14 header bytes: message length (4), device id (2), stream with the wait bit
+        /// (1), function (1), PType and SType (2) and system bytes (4), in HSMS's big-endian order.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Header(string pMsgName, byte pStream, byte pFunction, bool pIsWait)
+        {
+            msgName = pMsgName;
+            stream = pStream;
+            function = pFunction;
+            isWait = pIsWait;
+            reverseByteOrder = BitConverter.IsLittleEndian;
+            data = new byte[14];
+            data[6] = (byte)(pIsWait ? pStream | 0x80 : pStream);
+            data[7] = pFunction;
+            SetMessageLength(0);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         ~Header()
         {

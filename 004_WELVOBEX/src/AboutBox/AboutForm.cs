@@ -1,0 +1,22 @@
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace AboutBox
+{
+    /// <summary>
+    /// About box of the driver, shown by the dongle check when no key is found.
+    /// </summary>
+    internal class AboutForm : Form
+    {
+        internal AboutForm()
+        {
+            AssemblyName name = typeof(AboutForm).Assembly.GetName();
+            Text = "About";
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterScreen;
+            MaximizeBox = false;
+            MinimizeBox = false;
+            Controls.Add(new Label { Text = name.Name + " " + name.Version, Dock = DockStyle.Fill, TextAlign = System.Drawing.ContentAlignment.MiddleCenter });
+        }
+    }
+}
