@@ -209,7 +209,7 @@ namespace Eqp_Sample
 
                     // ASCII F_ANY is written as one value through ToString. Every other type is
                     // treated as an array and cast to the element type matching F_ANY_Type.
-                    if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.ASCII)
+                    if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.Ascii)
                     {
                         sb.Append("mSECS.S2F1.L_VAR.L_VAR[" + i.ToString() + "].L_VAR_INFO.F_ANY Type=" + _Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type.ToString() +
                                         " Value=" + _Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY.ToString() + "\r\n");
@@ -223,51 +223,51 @@ namespace Eqp_Sample
                         for (int j = 0; j < _Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Length; j++)
                         {
                             // BINARY and UINT1 both arrive as byte arrays, so they share one cast.
-                            if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.BINARY ||
-                                            _Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.UINT1)
+                            if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.Binary ||
+                                            _Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.U1)
                             {
                                 // Each cast must match the runtime array type. A mismatch throws
                                 // InvalidCastException, and the catch then discards the whole
                                 // parsed dump for this message.
                                 sb.Append("mSECS.S2F1.L_INFO.L_VAR[" + i.ToString() + "].L_VAR_INFO.F_ANY[" + j.ToString() + "]=" + ((Byte[])_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY)[j].ToString() + "\r\n");
                             }
-                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.BOOLEAN)
+                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.Bool)
                             {
                                 sb.Append("mSECS.S2F1.L_INFO.L_VAR[" + i.ToString() + "].L_VAR_INFO.F_ANY[" + j.ToString() + "]=" + ((Boolean[])_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY)[j].ToString() + "\r\n");
                             }
-                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.FLOAT4)
+                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.F4)
                             {
                                 sb.Append("mSECS.S2F1.L_INFO.L_VAR[" + i.ToString() + "].L_VAR_INFO.F_ANY[" + j.ToString() + "]=" + ((float[])_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY)[j].ToString() + "\r\n");
                             }
-                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.FLOAT8)
+                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.F8)
                             {
                                 sb.Append("mSECS.S2F1.L_INFO.L_VAR[" + i.ToString() + "].L_VAR_INFO.F_ANY[" + j.ToString() + "]=" + ((double[])_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY)[j].ToString() + "\r\n");
                             }
-                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.INT1)
+                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.I1)
                             {
                                 sb.Append("mSECS.S2F1.L_INFO.L_VAR[" + i.ToString() + "].L_VAR_INFO.F_ANY[" + j.ToString() + "]=" + ((sbyte[])_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY)[j].ToString() + "\r\n");
                             }
-                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.INT2)
+                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.I2)
                             {
                                 sb.Append("mSECS.S2F1.L_INFO.L_VAR[" + i.ToString() + "].L_VAR_INFO.F_ANY[" + j.ToString() + "]=" + ((Int16[])_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY)[j].ToString() + "\r\n");
                             }
-                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.INT4)
+                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.I4)
                             {
                                 sb.Append("mSECS.S2F1.L_INFO.L_VAR[" + i.ToString() + "].L_VAR_INFO.F_ANY[" + j.ToString() + "]=" + ((Int32[])_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY)[j].ToString() + "\r\n");
                             }
-                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.INT8)
+                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.I8)
                             {
                                 sb.Append("mSECS.S2F1.L_INFO.L_VAR[" + i.ToString() + "].L_VAR_INFO.F_ANY[" + j.ToString() + "]=" + ((Int64[])_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY)[j].ToString() + "\r\n");
                             }
-                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.UINT2)
+                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.U2)
                             {
                                 sb.Append("mSECS.S2F1.L_INFO.L_VAR[" + i.ToString() + "].L_VAR_INFO.F_ANY[" + j.ToString() + "]=" + ((UInt16[])_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY)[j].ToString() + "\r\n");
                             }
-                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.UINT4)
+                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.U4)
                             {
                                 sb.Append("mSECS.S2F1.L_INFO.L_VAR[" + i.ToString() + "].L_VAR_INFO.F_ANY[" + j.ToString() + "]=" + ((UInt32[])_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY)[j].ToString() + "\r\n");
                             }
-                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.UINT8)
+                            else if (_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type == Data.Struct.DataEntity.DataItem.eDataType.U8)
                             {
                                 sb.Append("mSECS.S2F1.L_INFO.L_VAR[" + i.ToString() + "].L_VAR_INFO.F_ANY[" + j.ToString() + "]=" + ((UInt64[])_Msg.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY)[j].ToString() + "\r\n");
                             }

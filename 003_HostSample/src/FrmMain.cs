@@ -7,6 +7,7 @@ using Basis;
 using WELVOBEX.Framework.BasisSECSDriver;
 using WELVOBEX.Framework.BasisSECSDriver.Data;
 using WELVOBEX.Framework.BasisSECSDriver.Data.Struct;
+using DataEntity = WELVOBEX.Framework.BasisSECSDriver.Data.Struct.DataEntity;
 
 namespace Host_Sample
 {
@@ -310,7 +311,7 @@ namespace Host_Sample
 
                     // F_ANY_Type and F_ANY are set as a pair: ASC with a string here, BIN with a
                     // byte array in the L_VAR block.
-                    mSECS.S2F1.L_INFO.L_FIX[i].L_FIX_INFO.F_ANY_Type = DataEntity.DataItem.eDataType.ASC;
+                    mSECS.S2F1.L_INFO.L_FIX[i].L_FIX_INFO.F_ANY_Type = DataEntity.DataItem.eDataType.Ascii;
                     mSECS.S2F1.L_INFO.L_FIX[i].L_FIX_INFO.F_ANY = "A";        
                 }
                 // This is the count of L_VAR entries the loop below fills.
@@ -339,7 +340,7 @@ namespace Host_Sample
                     mSECS.S2F1.L_INFO.L_VAR[i].L_VAR_INFO.F_U4 = new uint[] {200};
                     mSECS.S2F1.L_INFO.L_VAR[i].L_VAR_INFO.F_U8 = new ulong[] {1000};
 
-                    mSECS.S2F1.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type = DataEntity.DataItem.eDataType.BIN;
+                    mSECS.S2F1.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type = DataEntity.DataItem.eDataType.Binary;
                     mSECS.S2F1.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY = new Byte[] { 10, 20 }; 
                 }
                 // The same S2F1 object is reused on every call. Each field is overwritten here

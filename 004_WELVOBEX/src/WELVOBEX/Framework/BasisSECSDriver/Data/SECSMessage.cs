@@ -34,6 +34,11 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data
         public Struct.DataBlock DataBlock;
 
         /// <summary>
+        /// The engine a generated message sends and replies through; its constructor sets it.
+        /// </summary>
+        protected Engine mEngine;
+
+        /// <summary>
         /// A new message starts as DefineMessage unless a caller changes it.
         /// </summary>
         public eMessageType MessageType =
