@@ -15,10 +15,6 @@ using System.Net.Sockets;
 
 namespace WELVOBEX.Framework.Socket
 {
-    public delegate void ConnectedSocket();
-    public delegate void Error(string pString);
-    public delegate void RecvByte(byte[] recvBytes);
-
     public class Client
     {
         public event ConnectedSocket ConnectedSocket;           // Event - 클라이언트가 서버와 연결되었을 경우 발생

@@ -7,9 +7,6 @@ using System.Net.Sockets;
 
 namespace WELVOBEX.Framework.Socket
 {
-    public delegate void ConnectRequest(System.Net.Sockets.Socket mSocket);
-    public delegate void DisConnectedSocket(AcceptUser pUser);
-
     public class Server
     {
         public event ConnectRequest ConnectRequest;

@@ -41,7 +41,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             // the newly checked button goes on, so each type change is handled once.
             if (((RadioButton)sender).Checked == false)         return;
             if (((MessageNode)trvMessages.SelectedNode).Type != MessageNode.eType.eDataItem) return;
-            if (((MessageNode)trvMessages.SelectedNode).ItemType == MessageNode.eDataFormat.L
+            if (((MessageNode)trvMessages.SelectedNode).ItemType == MessageNode.ITEM_TYPE_LIST
                 && ((RadioButton)sender).Text == "Binary")      return;
 
             MessageNode oNode = null;
@@ -52,16 +52,16 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                 switch (((RadioButton)sender).Text)
                 {
                     case "Binary":
-                        if (oNode.ItemType == MessageNode.eDataFormat.L)    return;
-                        ModifyDataItem(ref oNode, MessageNode.eDataFormat.L, ((MessageNode)trvMessages.SelectedNode).ItemName, ((MessageNode)trvMessages.SelectedNode).Value);
+                        if (oNode.ItemType == MessageNode.ITEM_TYPE_LIST)    return;
+                        ModifyDataItem(ref oNode, MessageNode.ITEM_TYPE_LIST, ((MessageNode)trvMessages.SelectedNode).ItemName, ((MessageNode)trvMessages.SelectedNode).Value);
                         break;
                     case "ASCII":
-                        if (oNode.ItemType == MessageNode.eDataFormat.B)    return;
-                        ModifyDataItem(ref oNode, MessageNode.eDataFormat.B, ((MessageNode)trvMessages.SelectedNode).ItemName, ((MessageNode)trvMessages.SelectedNode).Value);
+                        if (oNode.ItemType == MessageNode.ITEM_TYPE_BINARY)    return;
+                        ModifyDataItem(ref oNode, MessageNode.ITEM_TYPE_BINARY, ((MessageNode)trvMessages.SelectedNode).ItemName, ((MessageNode)trvMessages.SelectedNode).Value);
                         break;
                     case "INT8":
-                        if (oNode.ItemType == MessageNode.eDataFormat.I8)   return;
-                        ModifyDataItem(ref oNode, MessageNode.eDataFormat.I8, ((MessageNode)trvMessages.SelectedNode).ItemName, ((MessageNode)trvMessages.SelectedNode).Value);
+                        if (oNode.ItemType == MessageNode.ITEM_TYPE_INT8)   return;
+                        ModifyDataItem(ref oNode, MessageNode.ITEM_TYPE_INT8, ((MessageNode)trvMessages.SelectedNode).ItemName, ((MessageNode)trvMessages.SelectedNode).Value);
                         break;
                     case "INT16":
                         if (oNode.ItemType == "INT16")                      return;
@@ -112,14 +112,14 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                 && ((MessageNode)trvMessages.SelectedNode).Type != MessageNode.eType.eHeader)
                                                                 return;
             if (((MessageNode)trvMessages.SelectedNode).Type == MessageNode.eType.eDataItem 
-                && ((MessageNode)trvMessages.SelectedNode).ItemType != MessageNode.eDataFormat.L)
+                && ((MessageNode)trvMessages.SelectedNode).ItemType != MessageNode.ITEM_TYPE_LIST)
                                                                 return;
 
             trvMessages.BeginUpdate();
 
             // Every new item starts as format B with length 1 and a placeholder value.
             MessageNode tNode = new MessageNode();
-            tNode.ItemType = MessageNode.eDataFormat.B;
+            tNode.ItemType = MessageNode.ITEM_TYPE_BINARY;
             tNode.ItemName = "Child Item";
             tNode.Length = 1;
             tNode.Value = " - ";
@@ -128,7 +128,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             ((MessageNode)trvMessages.SelectedNode).Nodes.Add(tNode);
 
             // The Length of an L item counts its children, so it rises with each child added.
-            if (((MessageNode)trvMessages.SelectedNode).ItemType == MessageNode.eDataFormat.L)
+            if (((MessageNode)trvMessages.SelectedNode).ItemType == MessageNode.ITEM_TYPE_LIST)
             {
                 ((MessageNode)trvMessages.SelectedNode).Length += 1;
             }
@@ -175,7 +175,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                 {
                     // The Length of an L parent counts its children, so it drops by one for the
                     // node about to be removed.
-                    if (trvMessages.SelectedNode.Parent != null && ((MessageNode)trvMessages.SelectedNode.Parent).ItemType == MessageNode.eDataFormat.L)
+                    if (trvMessages.SelectedNode.Parent != null && ((MessageNode)trvMessages.SelectedNode.Parent).ItemType == MessageNode.ITEM_TYPE_LIST)
                     {
                         ((MessageNode)trvMessages.SelectedNode.Parent).Length -= 1;
                     }
@@ -285,13 +285,13 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                 if (trvMessages.SelectedNode == null)                                       return;
                 // Items cannot be inserted as direct children of the SECS root or of a
                 // transaction.
-                if (((MessageNode)trvMessages.SelectedNode.Parent).Type == MessageNode.eType.eSECS || ((MessageNode)trvMessages.SelectedNode.Parent).Type == MessageNode.eType.eTransaction)
+                if (((MessageNode)trvMessages.SelectedNode.Parent).Type == MessageNode.eType.eTopRoot || ((MessageNode)trvMessages.SelectedNode.Parent).Type == MessageNode.eType.eTransaction)
                                                                                             return;
 
                 trvMessages.BeginUpdate();
 
                 MessageNode tNode = new MessageNode();
-                tNode.ItemType = MessageNode.eDataFormat.B;
+                tNode.ItemType = MessageNode.ITEM_TYPE_BINARY;
                 tNode.ItemName = "Child Item";
                 tNode.Length = 1;
                 tNode.Value = " - ";
@@ -299,7 +299,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                 tNode.SelectedImageKey = tNode.ImageKey;
                 ((MessageNode)trvMessages.SelectedNode.Parent).Nodes.Add(tNode);
 
-                if (((MessageNode)trvMessages.SelectedNode.Parent.Parent).ItemType == MessageNode.eDataFormat.L)
+                if (((MessageNode)trvMessages.SelectedNode.Parent.Parent).ItemType == MessageNode.ITEM_TYPE_LIST)
                 {
                     ((MessageNode)trvMessages.SelectedNode.Parent.Parent).Length = trvMessages.SelectedNode.Parent.Parent.Nodes.Count;
                 }
@@ -354,6 +354,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             {
                 tDialog.ShowDialog(this);
             }
+            UpdateTreeViewbyDirection();
 
             // The status text shows the first IP and port only: the local IP for EQP, the remote
             // IP otherwise. The lists are indexed at 0 with no length check.
@@ -453,7 +454,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             // The cut clipboard wins over the copy clipboard.
             if (mCutClipboard != null)
             {
-                if (((MessageNode)trvMessages.SelectedNode).Type == MessageNode.eType.eSECS)
+                if (((MessageNode)trvMessages.SelectedNode).Type == MessageNode.eType.eTopRoot)
                 {
                     oNode = (MessageNode)mCutClipboard.Clone();
                     // Pasted items get a "Copy of" prefix, including items from a cut.
@@ -473,7 +474,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     oNode = (MessageNode)mCutClipboard.Clone();
                     oNode.ItemName = "Copy of " + oNode.ItemName;
                     trvMessages.SelectedNode.Nodes.Add(oNode);
-                    if (((MessageNode)trvMessages.SelectedNode.Parent).ItemType == MessageNode.eDataFormat.L)
+                    if (((MessageNode)trvMessages.SelectedNode.Parent).ItemType == MessageNode.ITEM_TYPE_LIST)
                     {
                         ((MessageNode)trvMessages.SelectedNode.Parent).Length = ((MessageNode)trvMessages.SelectedNode.Parent).Nodes.Count;
                     }
@@ -485,7 +486,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             }
             else if (mCopyClipboard != null)
             {
-                if (((MessageNode)trvMessages.SelectedNode).Type == MessageNode.eType.eSECS)
+                if (((MessageNode)trvMessages.SelectedNode).Type == MessageNode.eType.eTopRoot)
                 {
                     oNode = (MessageNode)mCopyClipboard.Clone();
                     oNode.ItemName = "Copy of " + oNode.ItemName;
@@ -504,7 +505,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     oNode = (MessageNode)mCopyClipboard.Clone();
                     oNode.ItemName = "Copy of " + oNode.ItemName;
                     trvMessages.SelectedNode.Nodes.Add(oNode);
-                    if (((MessageNode)trvMessages.SelectedNode.Parent).ItemType == MessageNode.eDataFormat.L)
+                    if (((MessageNode)trvMessages.SelectedNode.Parent).ItemType == MessageNode.ITEM_TYPE_LIST)
                     {
                         ((MessageNode)trvMessages.SelectedNode.Parent).Length = ((MessageNode)trvMessages.SelectedNode.Parent).Nodes.Count;
                     }

@@ -185,11 +185,11 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                 foreach (TreeNode nNode in trvMessages.SelectedNode.Nodes)
                 {
                     //EST
-                    if (FrmOpenParameters.Info.Position == FrmOpenParameters.FrmInfo.ePlace.EST)
+                    if (FrmOpenParameters.Info.Position == FrmOpenParameters.Config.ePosition.EQP)
                     {
-                        // In the EST role, children marked DIR_EQ_TO_HOST are skipped. The host
-                        // branch below does the same with DIR_HOST_TO_EQ.
-                        if (((MessageNode)nNode).Direction != MessageNode.DIR_EQ_TO_HOST)
+                        // In the EQP role, children marked DIR_HOST_TO_EQ are skipped. The host
+                        // branch below does the same with DIR_EQ_TO_HOST.
+                        if (((MessageNode)nNode).Direction != MessageNode.DIR_HOST_TO_EQ)
                         {
                             // An odd function number marks a primary message. Even-numbered
                             // replies are never sent from here. Convert.ToByte throws if Function
@@ -204,7 +204,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     //Host
                     else
                     {
-                        if (((MessageNode)nNode).Direction != MessageNode.DIR_HOST_TO_EQ)
+                        if (((MessageNode)nNode).Direction != MessageNode.DIR_EQ_TO_HOST)
                         {
                             if (Convert.ToByte(((MessageNode)nNode).Function) % 2 != 0)
                             {

@@ -118,7 +118,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 					{
 
 						if (FrmOpenParameters.Info.Position == FrmOpenParameters.Config.ePosition.EHOST && 
-							((MessageNode)mNode).Direction != "HOST<-" && 
+							((MessageNode)mNode).Direction != MessageNode.DIR_EQ_TO_HOST && 
 							Convert.ToInt16(((MessageNode)mNode).Function) % 2 != 0)
 						{
 							mnuSendMessage.Enabled = true;
@@ -126,7 +126,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 							break;
 						}
 						else if (FrmOpenParameters.Info.Position == FrmOpenParameters.Config.ePosition.EQP &&
-							((MessageNode)mNode).Direction != "EQP<-" && 
+							((MessageNode)mNode).Direction != MessageNode.DIR_HOST_TO_EQ && 
 							Convert.ToInt16(((MessageNode)mNode).Function) % 2 != 0)
 						{
 							mnuSendMessage.Enabled = true;
@@ -336,8 +336,8 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 							{
 								// A reply is attached when the transaction's direction is "Both"
 								// or differs from the reply's own direction.
-								if ((((MessageNode)trvNode).Direction == "Both") ||
-									(((MessageNode)trvNode).Direction !="Both" && 
+								if ((((MessageNode)trvNode).Direction == MessageNode.BIDARROW) ||
+									(((MessageNode)trvNode).Direction != MessageNode.BIDARROW && 
 									((MessageNode)trvNode).Direction != mDirection))
 								{
 

@@ -22,19 +22,19 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             {
                 if (tNode.Type == MessageNode.eType.eTransaction)
                 {
-                    // Any position other than AgentID is treated as the host side. Transactions
+                    // Any position other than EQP is treated as the host side. Transactions
                     // whose direction differs from the local side are shown bold, and the local
                     // side's own are shown regular.
-                    if (FrmOpenParameters.Info.Position == FrmOpenParameters.ePosition.AgentID)
+                    if (FrmOpenParameters.Info.Position == FrmOpenParameters.Config.ePosition.EQP)
                     {
-                        if (tNode.Direction != MessageNode.eDirection.ByAgent)
+                        if (tNode.Direction != MessageNode.DIR_EQ_TO_HOST)
                             tNode.NodeFont = new Font("Microsoft Sans Serif", 9, FontStyle.Bold);
                         else
                             tNode.NodeFont = new Font("Microsoft Sans Serif", 9, FontStyle.Regular);
                     }
                     else
                     {
-                        if (tNode.Direction != MessageNode.eDirection.ByHost)
+                        if (tNode.Direction != MessageNode.DIR_HOST_TO_EQ)
                             tNode.NodeFont = new Font("Microsoft Sans Serif", 9, FontStyle.Bold);
                         else
                             tNode.NodeFont = new Font("Microsoft Sans Serif", 9, FontStyle.Regular);
@@ -45,9 +45,9 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     // side, black when sent by the local side.
                     foreach (MessageNode tChild in tNode.Nodes)
                     {
-                        if (FrmOpenParameters.Info.Position == FrmOpenParameters.ePosition.AgentID)
+                        if (FrmOpenParameters.Info.Position == FrmOpenParameters.Config.ePosition.EQP)
                         {
-                            if (tChild.Direction != MessageNode.eDirection.ByAgent)
+                            if (tChild.Direction != MessageNode.DIR_EQ_TO_HOST)
                             {
                                 tChild.ForeColor = Color.Blue;
                             }
@@ -58,7 +58,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                         }
                         else
                         {
-                            if (tChild.Direction != MessageNode.eDirection.ByHost)
+                            if (tChild.Direction != MessageNode.DIR_HOST_TO_EQ)
                             {
                                 tChild.ForeColor = Color.Blue;
                             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using System.IO;
-using WELVOBEX.Tools.BasisSECSSimulator.Com;
 using WELVOBEX.Tools.BasisSECSSimulator.Component;
 
 namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
@@ -245,7 +244,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 
             // Every node in trvMessages is assumed to be a MessageNode. A node of another class
             // would make this cast throw.
-            if (((MessageNode)e.Node).Type == MessageNode.eType.eTitle)
+            if (((MessageNode)e.Node).Type == MessageNode.eType.eTopRoot)
             {
                 pnlTransaction.Visible = true;
                 btnAddTransaction.Enabled = true;
@@ -275,11 +274,11 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                 txtStream.Text = ((MessageNode)e.Node).Stream;
                 txtFunction.Text = ((MessageNode)e.Node).Function;
                 txtHeaderName.Text = ((MessageNode)e.Node).ItemName;
-                // Any Direction other than the left or right arrow, BIDARROW included, selects
-                // Both.
-                if (((MessageNode)e.Node).Direction == MessageNode.LEFTARROW)
+                // Recv and Send are seen from the host; any other Direction, BIDARROW included,
+                // selects Both.
+                if (((MessageNode)e.Node).Direction == MessageNode.DIR_EQ_TO_HOST)
                     rdbDirection_Recv.Checked = true;
-                else if (((MessageNode)e.Node).Direction == MessageNode.RIGHTARROW)
+                else if (((MessageNode)e.Node).Direction == MessageNode.DIR_HOST_TO_EQ)
                     rdbDirection_Send.Checked = true;
                 else
                     rdbDirection_Both.Checked = true;
@@ -368,10 +367,10 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             tNode.SelectedImageKey = tNode.ImageKey;
 
             string dir = string.Empty;
-            // Maps the radio buttons back to the arrows read in the click handler: Recv is
-            // LEFTARROW, Send is RIGHTARROW and anything else is BIDARROW.
-            if (rdbDirection_Recv.Checked) dir = MessageNode.LEFTARROW;
-            else if (rdbDirection_Send.Checked) dir = MessageNode.RIGHTARROW;
+            // Maps the radio buttons back to the directions read in the click handler: Recv is
+            // DIR_EQ_TO_HOST, Send is DIR_HOST_TO_EQ and anything else is BIDARROW.
+            if (rdbDirection_Recv.Checked) dir = MessageNode.DIR_EQ_TO_HOST;
+            else if (rdbDirection_Send.Checked) dir = MessageNode.DIR_HOST_TO_EQ;
             else dir = MessageNode.BIDARROW;
 
             tNode.Direction = dir;
@@ -412,8 +411,8 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             trvMessages.BeginUpdate();
 
             string dir = string.Empty;
-            if (rdbDirection_Recv.Checked) dir = MessageNode.LEFTARROW;
-            else if (rdbDirection_Send.Checked) dir = MessageNode.RIGHTARROW;
+            if (rdbDirection_Recv.Checked) dir = MessageNode.DIR_EQ_TO_HOST;
+            else if (rdbDirection_Send.Checked) dir = MessageNode.DIR_HOST_TO_EQ;
             else dir = MessageNode.BIDARROW;
 
 
