@@ -14,6 +14,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("Simulator")]
     public class SimulatorTests
     {
         private static MessageNode Item(string pItemType, string pValue)

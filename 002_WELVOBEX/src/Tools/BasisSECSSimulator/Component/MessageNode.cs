@@ -53,7 +53,11 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Component
         private string mDescription = string.Empty;
         private string mValue = string.Empty;
         private int mLength;
-        private bool mFixed;
+        /// <summary>
+        /// An item made in the editor keeps the value and length given to it, so it is fixed; only
+        /// a library can declare an item variable.
+        /// </summary>
+        private bool mFixed = true;
 
         public eType Type { get { return mType; } set { mType = value; UpdateText(); } }
         public string ItemName { get { return mItemName; } set { mItemName = value; UpdateText(); } }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
@@ -49,31 +50,16 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             {
                 oNode = (MessageNode)trvMessages.SelectedNode;
 
-                switch (((RadioButton)sender).Text)
+                // Each type button is the value of its item type in mHsTypeButtons, so the button
+                // and ModifyDataItem use one name for each type.
+                string tItemType = null;
+                foreach (DictionaryEntry tEntry in mHsTypeButtons)
                 {
-                    case "Binary":
-                        if (oNode.ItemType == MessageNode.ITEM_TYPE_LIST)    return;
-                        ModifyDataItem(ref oNode, MessageNode.ITEM_TYPE_LIST, ((MessageNode)trvMessages.SelectedNode).ItemName, ((MessageNode)trvMessages.SelectedNode).Value);
-                        break;
-                    case "ASCII":
-                        if (oNode.ItemType == MessageNode.ITEM_TYPE_BINARY)    return;
-                        ModifyDataItem(ref oNode, MessageNode.ITEM_TYPE_BINARY, ((MessageNode)trvMessages.SelectedNode).ItemName, ((MessageNode)trvMessages.SelectedNode).Value);
-                        break;
-                    case "INT8":
-                        if (oNode.ItemType == MessageNode.ITEM_TYPE_INT8)   return;
-                        ModifyDataItem(ref oNode, MessageNode.ITEM_TYPE_INT8, ((MessageNode)trvMessages.SelectedNode).ItemName, ((MessageNode)trvMessages.SelectedNode).Value);
-                        break;
-                    case "INT16":
-                        if (oNode.ItemType == "INT16")                      return;
-                        ModifyDataItem(ref oNode, "INT16", ((MessageNode)trvMessages.SelectedNode).ItemName, ((MessageNode)trvMessages.SelectedNode).Value);
-                        break;
-                    // Any other button passes its caption as the type name, so captions must match
-                    // the type names ModifyDataItem accepts.
-                    default:
-                        if (oNode.ItemType == ((RadioButton)sender).Text)   return;
-                        ModifyDataItem(ref oNode, ((RadioButton)sender).Text, ((MessageNode)trvMessages.SelectedNode).ItemName, ((MessageNode)trvMessages.SelectedNode).Value);
-                        break;
+                    if (tEntry.Value == sender) tItemType = (string)tEntry.Key;
                 }
+                if (oNode.ItemType == tItemType)                    return;
+                ModifyDataItem(ref oNode, tItemType, oNode.ItemName, oNode.Value);
+                mIsEdited = true;
             }
             catch (Exception ex)
             {
@@ -133,6 +119,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                 ((MessageNode)trvMessages.SelectedNode).Length += 1;
             }
 
+            mIsEdited = true;
             trvMessages.EndUpdate();
         }
         #endregion
@@ -199,6 +186,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     else if (((MessageNode)tNode).Type == MessageNode.eType.eHeader)            CheckTransaction(tNode.Parent);
                 }
 
+                mIsEdited = true;
                 trvMessages.EndUpdate();
             }
             catch (Exception) { }
@@ -299,9 +287,10 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                 tNode.SelectedImageKey = tNode.ImageKey;
                 ((MessageNode)trvMessages.SelectedNode.Parent).Nodes.Add(tNode);
 
-                if (((MessageNode)trvMessages.SelectedNode.Parent.Parent).ItemType == MessageNode.ITEM_TYPE_LIST)
+                // The new item went into the selected item's parent, whose Length counts it.
+                if (((MessageNode)trvMessages.SelectedNode.Parent).ItemType == MessageNode.ITEM_TYPE_LIST)
                 {
-                    ((MessageNode)trvMessages.SelectedNode.Parent.Parent).Length = trvMessages.SelectedNode.Parent.Parent.Nodes.Count;
+                    ((MessageNode)trvMessages.SelectedNode.Parent).Length = trvMessages.SelectedNode.Parent.Nodes.Count;
                 }
                 trvMessages.SelectedNode = tNode;
                 // The click handler is called with a synthetic left click so the editors load the
@@ -313,6 +302,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                 MessageBox.Show(this, ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
+            mIsEdited = true;
             trvMessages.EndUpdate();
         }
         #endregion
@@ -474,9 +464,10 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     oNode = (MessageNode)mCutClipboard.Clone();
                     oNode.ItemName = "Copy of " + oNode.ItemName;
                     trvMessages.SelectedNode.Nodes.Add(oNode);
-                    if (((MessageNode)trvMessages.SelectedNode.Parent).ItemType == MessageNode.ITEM_TYPE_LIST)
+                    // The pasted item is a child of the selected list, whose Length counts it.
+                    if (((MessageNode)trvMessages.SelectedNode).ItemType == MessageNode.ITEM_TYPE_LIST)
                     {
-                        ((MessageNode)trvMessages.SelectedNode.Parent).Length = ((MessageNode)trvMessages.SelectedNode.Parent).Nodes.Count;
+                        ((MessageNode)trvMessages.SelectedNode).Length = ((MessageNode)trvMessages.SelectedNode).Nodes.Count;
                     }
                     trvMessages.SelectedNode = oNode;
                 }
@@ -505,9 +496,10 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     oNode = (MessageNode)mCopyClipboard.Clone();
                     oNode.ItemName = "Copy of " + oNode.ItemName;
                     trvMessages.SelectedNode.Nodes.Add(oNode);
-                    if (((MessageNode)trvMessages.SelectedNode.Parent).ItemType == MessageNode.ITEM_TYPE_LIST)
+                    // The pasted item is a child of the selected list, whose Length counts it.
+                    if (((MessageNode)trvMessages.SelectedNode).ItemType == MessageNode.ITEM_TYPE_LIST)
                     {
-                        ((MessageNode)trvMessages.SelectedNode.Parent).Length = ((MessageNode)trvMessages.SelectedNode.Parent).Nodes.Count;
+                        ((MessageNode)trvMessages.SelectedNode).Length = ((MessageNode)trvMessages.SelectedNode).Nodes.Count;
                     }
                     trvMessages.SelectedNode = oNode;
                 }
@@ -516,6 +508,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             // original selection.
             trvMessages.SelectedNode.Expand();
 
+            mIsEdited = true;
             trvMessages.EndUpdate();
         }
         #endregion

@@ -83,6 +83,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                 }
             }
 
+            mIsEdited = true;
             trvMessages.EndUpdate();
         }
 
@@ -138,6 +139,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                 }
             }
 
+            mIsEdited = true;
             trvMessages.EndUpdate();
         }
 
@@ -338,26 +340,27 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             {
                 foreach (TreeNode node in pNodeHeader.Nodes)
                 {
-                    // The transaction's ItemName becomes the element name, so it must be a valid
-                    // XML name.
+                    // Each header (message) of the transaction becomes one element, in the form
+                    // LoadLibrary reads. Its ItemName becomes the element name, so it must be a
+                    // valid XML name.
                     XmlNode nTransaction = pDoc.CreateNode(XmlNodeType.Element, ((MessageNode)node).ItemName, "");
-                    XmlNode nTransactionHeader = pDoc.CreateNode(XmlNodeType.Element, "HEADER", "");
+                    XmlNode nTransactionHeader = pDoc.CreateNode(XmlNodeType.Element, "data", "");
                     XmlNode nNode = null;
 
                     //Header
-                    nNode = pDoc.CreateNode(XmlNodeType.Element, "Description", "");
+                    nNode = pDoc.CreateNode(XmlNodeType.Element, "description", "");
                     nNode.InnerText = ((MessageNode)node).Description;
                     nTransactionHeader.AppendChild(nNode);
 
-                    nNode = pDoc.CreateNode(XmlNodeType.Element, "Direction", "");
+                    nNode = pDoc.CreateNode(XmlNodeType.Element, "direction", "");
                     nNode.InnerText = ((MessageNode)node).Direction.ToString();
                     nTransactionHeader.AppendChild(nNode);
 
-                    nNode = pDoc.CreateNode(XmlNodeType.Element, "Stream", "");
+                    nNode = pDoc.CreateNode(XmlNodeType.Element, "stream", "");
                     nNode.InnerText = ((MessageNode)node).Stream;
                     nTransactionHeader.AppendChild(nNode);
 
-                    nNode = pDoc.CreateNode(XmlNodeType.Element, "Function", "");
+                    nNode = pDoc.CreateNode(XmlNodeType.Element, "function", "");
                     nNode.InnerText = ((MessageNode)node).Function;
                     nTransactionHeader.AppendChild(nNode);
 
@@ -374,8 +377,8 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     nTransaction.AppendChild(nTransactionHeader);
 
                     //DataItem
-                    XmlNode nDataItem = pDoc.CreateNode(XmlNodeType.Element, "DATA_ITEM", "");
-                    // Data items are written beneath the transaction element, after its HEADER
+                    XmlNode nDataItem = pDoc.CreateNode(XmlNodeType.Element, "structure", "");
+                    // Data items are written beneath the message element, after its data
                     // element.
                     CreateDataItem(ref pDoc, ref nDataItem, node);
                     nTransaction.AppendChild(nDataItem);
@@ -403,13 +406,13 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     switch (((MessageNode)node).ItemType)
                     {
                         case MessageNode.ITEM_TYPE_LIST:
-                            nNode = pDoc.CreateNode(XmlNodeType.Element, "LIST", "");
+                            nNode = pDoc.CreateNode(XmlNodeType.Element, "List", "");
                             break;
                         case MessageNode.ITEM_TYPE_ASCII:
                             nNode = pDoc.CreateNode(XmlNodeType.Element, "ASCII", "");
                             break;
                         case MessageNode.ITEM_TYPE_BINARY:
-                            nNode = pDoc.CreateNode(XmlNodeType.Element, "BINARY", "");
+                            nNode = pDoc.CreateNode(XmlNodeType.Element, "Binary", "");
                             break;
                         default:
                             // Other item types use the ItemType string itself as the element name.
@@ -421,10 +424,10 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     nAttribute.Value = ((MessageNode)node).ItemName;
                     nNode.Attributes.Append(nAttribute);
 
-                    nAttribute = pDoc.CreateAttribute("value");
-                    // The "value" attribute is always "false". A non-list item's real value goes
-                    // in the element text instead.
-                    nAttribute.Value = "false";
+                    nAttribute = pDoc.CreateAttribute("fixed");
+                    // LoadDataItem keeps the value and length of a fixed item only. A non-list
+                    // item's value goes in the element text.
+                    nAttribute.Value = ((MessageNode)node).Fixed ? "YES" : "NO";
                     nNode.Attributes.Append(nAttribute);
 
                     nAttribute = pDoc.CreateAttribute("length");
@@ -432,7 +435,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     nAttribute.Value = ((MessageNode)node).Length.ToString();
                     nNode.Attributes.Append(nAttribute);
 
-                    nAttribute = pDoc.CreateAttribute("Description");
+                    nAttribute = pDoc.CreateAttribute("description");
                     nAttribute.Value = ((MessageNode)node).Description;
                     nNode.Attributes.Append(nAttribute);
 

@@ -365,6 +365,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 
 				mnuSave.Enabled = true;
 				mnuSaveAs.Enabled = true;
+				mIsEdited = false;
 
 			}
 			catch (Exception ex)
@@ -649,6 +650,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 
 			// This overwrites pFileName. Exceptions from writing are not caught here.
 			mTreeLibrary.Save(pFileName);
+			mIsEdited = false;
 			mTreeLibrary = null;
 
 			MessageBox.Show(this,"Message library has been saved.","Information",MessageBoxButtons.OK, MessageBoxIcon.Information);

@@ -23,7 +23,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
         /// <summary>
         /// 현재 편집중인 BSM 파일의 명
         /// </summary>
-        private string mBsmFileName = null;
+        private string mBsmFileName = string.Empty;
 
         /// <summary>
         /// 현재 Loading시에는 캐치 하지 않는 플래그
@@ -294,17 +294,9 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                 // handlers skip. Otherwise loading would write the values back into the node and
                 // mark the file as edited.
                 mIsLoading = true;
-                // Type "B" is mapped to rdbBool by hand. Every other ItemType must be a key in
-                // mHsTypeButtons: a missing key gives null from the Hashtable, and the Checked
-                // assignment then throws.
-                if (((MessageNode)e.Node).ItemType == "B")
-                {
-                    rdbBool.Checked = true;
-                } 
-                else
-                {
-                    ((RadioButton)mHsTypeButtons[((MessageNode)e.Node).ItemType]).Checked = true;
-                }
+                // Every ItemType must be a key in mHsTypeButtons: a missing key gives null from the
+                // Hashtable, and the Checked assignment then throws.
+                ((RadioButton)mHsTypeButtons[((MessageNode)e.Node).ItemType]).Checked = true;
                 txtItemName.Text = ((MessageNode)e.Node).ItemName;
                 // The "#text" marker is removed only for display. The node's Value keeps it.
                 txtInitValue.Text = ((MessageNode)e.Node).Value.Replace("#text", "");
@@ -376,6 +368,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             tNode.Direction = dir;
 
             parentNode.Nodes.Add(tNode);
+            mIsEdited = true;
             trvMessages.EndUpdate();
 
             // Re-evaluates the owning transaction once the new header is in place.
@@ -434,6 +427,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             // drawn in the same repaint.
             CheckTransaction(trvMessages.SelectedNode.Parent);
 
+            mIsEdited = true;
             trvMessages.EndUpdate();
         }
 
@@ -502,6 +496,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             tNode.Nodes.Add(tSentNode);
 
             tNode.Expand();
+            mIsEdited = true;
             trvMessages.EndUpdate();
         }
 
@@ -519,6 +514,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             trvMessages.BeginUpdate();
             ((MessageNode)trvMessages.SelectedNode).ItemName = txtTransactionName.Text.Trim();
             ((MessageNode)trvMessages.SelectedNode).Description = txtTransactionDesc.Text.Trim();
+            mIsEdited = true;
             trvMessages.EndUpdate();
         }
 
@@ -539,6 +535,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 
             MessageNode lSelectedNode = (MessageNode)trvMessages.SelectedNode;
             ModifyDataItem(ref lSelectedNode, lSelectedNode.ItemType, lSelectedNode.ItemName, txtInitValue.Text);
+            mIsEdited = true;
         }
 
         /// <summary>
