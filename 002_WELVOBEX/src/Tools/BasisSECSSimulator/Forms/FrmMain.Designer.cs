@@ -173,7 +173,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             Place(txtTransactionName, null, 100, 32, 250);
             Place(label1, "Description", 10, 63);
             Place(txtTransactionDesc, null, 100, 60, 250);
-            Place(label4, "Select the library to add a transaction, or a transaction to change it.", 10, 93);
+            Place(label4, "Select the library to add a transaction, or a transaction to change it.", 10, 93, 420);
             Place(btnAddTransaction, "Add", 100, 120);
             Place(btnChangeTransaction, "Change", 185, 120);
             Fill(pnlTransaction, label3, label2, txtTransactionName, label1, txtTransactionDesc, label4, btnAddTransaction, btnChangeTransaction);
@@ -182,7 +182,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             Title(label5, "Header");
             Place(lblStream, "Stream", 10, 35);
             Place(txtStream, null, 100, 32, 60);
-            Place(lblFunction, "Function", 180, 35);
+            Place(lblFunction, "Function", 180, 35, 65);
             Place(txtFunction, null, 250, 32, 60);
             Place(lblMsgName, "Alias", 10, 63);
             Place(txtHeaderName, null, 100, 60, 210);
@@ -256,7 +256,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             else if (pControl is RadioButton)
                 pControl.Size = new Size(70, 22);
             else if (pControl is Label)
-                pControl.AutoSize = true;
+                pControl.Size = new Size(85, 20);
         }
 
         private static void Fill(Panel pPanel, params Control[] pControls)
