@@ -156,10 +156,14 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
             return text.Length > 0 ? "\r\n" + text : string.Empty;
         }
 
+        private static uint SystemBytes(byte[] pFrame)
+        {
+            return (uint)(pFrame[10] << 24 | pFrame[11] << 16 | pFrame[12] << 8 | pFrame[13]);
+        }
+
         private static string MessageTitle(byte[] pFrame)
         {
-            uint systemBytes = (uint)(pFrame[10] << 24 | pFrame[11] << 16 | pFrame[12] << 8 | pFrame[13]);
-            return "S" + (pFrame[6] & 0x7F) + "F" + pFrame[7] + ((pFrame[6] & 0x80) != 0 ? " W" : string.Empty) + " SystemBytes=" + systemBytes;
+            return "S" + (pFrame[6] & 0x7F) + "F" + pFrame[7] + ((pFrame[6] & 0x80) != 0 ? " W" : string.Empty) + " SystemBytes=" + SystemBytes(pFrame);
         }
 
         #region Socket events
@@ -223,7 +227,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
         private void Received(byte[] pFrame)
         {
             Log1("[RECV] " + BitConverter.ToString(pFrame));
-            uint systemBytes = (uint)(pFrame[10] << 24 | pFrame[11] << 16 | pFrame[12] << 8 | pFrame[13]);
+            uint systemBytes = SystemBytes(pFrame);
             switch (pFrame[9])
             {
                 case STYPE_SELECT_REQ:
