@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml;
+using Basis;
 using WELVOBEX.Framework.BasisSECSDriver;
 using WELVOBEX.Framework.BasisSECSDriver.Data.Struct;
 using WELVOBEX.Framework.BasisSECSDriver.Exceptions;
@@ -14,79 +15,91 @@ namespace Tests
 {
     public class DriverTests
     {
-        public class InfoObject
-        {
-            public bool Flag { get; set; }
-            public short[] Values { get; set; }
-            public int Values_ItemCount { get; set; }
-        }
-
-        public class MessageObject
-        {
-            public uint Count { get; set; }
-            public string Name { get; set; }
-            public InfoObject Info { get; set; } = new InfoObject();
-        }
-
         private static Config LoggingConfig()
         {
             return new Config { SECS1Logger = new SECSLogger(), SECS2Logger = new SECSLogger { LogApplyMode = SECSLogger.eLogApplyMode.Create } };
         }
 
-        private static byte[] WriteFrame(Config config)
+        /// <summary>
+        /// The item definitions of Basis's S2F1, which the driver would read from its (hidden)
+        /// message library: lists of fixed and of variable items, with an Any item in each.
+        /// </summary>
+        private static DataItem S2F1Definition()
         {
-            DataBlock block = new DataBlock(config);
-            block.WriteItem("Count", DataItem.eDataType.U4, 1, true, (uint)7);
-            block.WriteItem("Name", DataItem.eDataType.Ascii, 5, false, "LOT01");
-            block.WriteItem("Info", DataItem.eDataType.List, 2, true, null);
-            block.WriteItem("Flag", DataItem.eDataType.Bool, 1, true, true);
-            block.WriteItem("Values", DataItem.eDataType.I2, 3, false, new short[] { -1, 2, 300 });
-            block.WriteItem("Info", DataItem.eDataType.List, -1, true, null);
-            return new byte[14].Concat(block.GetSecs1Bytes()).ToArray();
-        }
-
-        private static DataItem Definition()
-        {
+            DataItem fixInfo = new DataItem(DataItem.eDataType.List, 2, true, "L_FIX_INFO");
+            fixInfo.AddChild(new DataItem(DataItem.eDataType.Ascii, 10, true, "F_ASC"));
+            fixInfo.AddChild(new DataItem(DataItem.eDataType.Any, 1, true, "F_ANY"));
+            DataItem fix = new DataItem(DataItem.eDataType.List, 10, false, "L_FIX");
+            fix.AddChild(fixInfo);
+            DataItem varInfo = new DataItem(DataItem.eDataType.List, 2, true, "L_VAR_INFO");
+            varInfo.AddChild(new DataItem(DataItem.eDataType.I2, 10, false, "F_I2"));
+            varInfo.AddChild(new DataItem(DataItem.eDataType.Any, 10, false, "F_ANY"));
+            DataItem variable = new DataItem(DataItem.eDataType.List, 10, false, "L_VAR");
+            variable.AddChild(varInfo);
+            DataItem info = new DataItem(DataItem.eDataType.List, 2, true, "L_INFO");
+            info.AddChild(fix);
+            info.AddChild(variable);
             DataItem root = new DataItem(DataItem.eDataType.List, 0, true, "");
-            root.AddChild(new DataItem(DataItem.eDataType.U4, 1, true, "Count"));
-            root.AddChild(new DataItem(DataItem.eDataType.Ascii, 20, false, "Name"));
-            DataItem info = new DataItem(DataItem.eDataType.List, 2, true, "Info");
-            info.AddChild(new DataItem(DataItem.eDataType.Bool, 1, true, "Flag"));
-            info.AddChild(new DataItem(DataItem.eDataType.I2, 4, false, "Values"));
             root.AddChild(info);
             return root;
         }
 
+        /// <summary>
+        /// Builds the host's S2F1 as its Request does and returns the frame as received: 4 length
+        /// bytes and the 10-byte header, then the body.
+        /// </summary>
+        private static byte[] S2F1Frame(Config config)
+        {
+            SECSEngine.clsS2F1 message = new SECSEngine().S2F1;
+            message.Header = new Header("S2F1", 2, 1, true);
+            message.DataBlock = new DataBlock(config);
+            message.DataBlock.dataItem = S2F1Definition();
+            message.L_INFO.L_FIX_Length = 1;
+            message.L_INFO.L_FIX[0].L_FIX_INFO.F_ASC = "BASISSECS";
+            message.L_INFO.L_FIX[0].L_FIX_INFO.F_ANY_Type = DataItem.eDataType.Ascii;
+            message.L_INFO.L_FIX[0].L_FIX_INFO.F_ANY = "A";
+            message.L_INFO.L_VAR_Length = 1;
+            message.L_INFO.L_VAR[0].L_VAR_INFO.F_I2 = new short[] { -1, 300 };
+            message.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY_Type = DataItem.eDataType.Binary;
+            message.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY = new byte[] { 10, 20 };
+            message.CreateMessage(message);
+            return new byte[14].Concat(message.DataBlock.GetSecs1Bytes()).ToArray();
+        }
+
         [Fact]
-        public void ItemsWrittenByDataBlockDecodeBackIntoTheMessageObject()
+        public void AnS2F1BuiltByCreateMessageDecodesBackIntoAFreshS2F1()
         {
             Config config = LoggingConfig();
-            byte[] frame = WriteFrame(config);
-            Assert.Equal(new byte[] { 0xB1, 4, 0, 0, 0, 7, 0x41, 5 }, frame.Skip(14).Take(8).ToArray());
+            byte[] frame = S2F1Frame(config);
+            Assert.Equal(new byte[] { 0x01, 2, 0x01, 1, 0x01, 2, 0x41, 10 }, frame.Skip(14).Take(8).ToArray());
 
-            MessageObject target = new MessageObject();
-            DataBlock received = new DataBlock(config);
+            SECSEngine.clsS2F1 received = new SECSEngine().S2F1;
+            DataBlock block = new DataBlock(config);
             int index = 14;
-            new SecsDecoding.ItemDecoder(config).DecodeItems(ref received, target, Definition(), ref index, frame);
+            new SecsDecoding.ItemDecoder(config).DecodeItems(ref block, received, S2F1Definition(), ref index, frame);
 
             Assert.Equal(frame.Length, index);
-            Assert.Equal(7u, target.Count);
-            Assert.Equal("LOT01", target.Name);
-            Assert.True(target.Info.Flag);
-            Assert.Equal(new short[] { -1, 2, 300 }, target.Info.Values);
-            Assert.Equal(3, target.Info.Values_ItemCount);
-            Assert.Contains("<I2[3] '-1 2 300'></Values>", received.Secs2Data);
+            Assert.Equal(1, received.L_INFO.L_FIX_Length);
+            Assert.Equal("BASISSECS ", received.L_INFO.L_FIX[0].L_FIX_INFO.F_ASC);
+            Assert.Equal(DataItem.eDataType.Ascii, received.L_INFO.L_FIX[0].L_FIX_INFO.F_ANY_Type);
+            Assert.Equal("A", received.L_INFO.L_FIX[0].L_FIX_INFO.F_ANY);
+            Assert.Equal(1, received.L_INFO.L_VAR_Length);
+            Assert.Equal(new short[] { -1, 300 }, received.L_INFO.L_VAR[0].L_VAR_INFO.F_I2);
+            Assert.Equal(DataItem.eDataType.Binary, received.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY_Type);
+            Assert.Equal(new byte[] { 10, 20 }, received.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY);
+            Assert.Equal(2, received.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY_Length);
+            Assert.Contains("<I2[2] '-1 300'></F_I2>", block.Secs2Data);
         }
 
         [Fact]
         public void DecoderRejectsAFrameWhoseFormatDoesNotMatchTheDefinition()
         {
             Config config = LoggingConfig();
-            byte[] frame = WriteFrame(config);
-            frame[14] = (byte)DataItem.eDataType.I4;
+            byte[] frame = S2F1Frame(config);
+            frame[20] = (byte)DataItem.eDataType.I4;
             DataBlock received = new DataBlock(config);
             int index = 14;
-            Assert.Throws<InvalidException>(() => new SecsDecoding.ItemDecoder(config).DecodeItems(ref received, new MessageObject(), Definition(), ref index, frame));
+            Assert.Throws<InvalidException>(() => new SecsDecoding.ItemDecoder(config).DecodeItems(ref received, new SECSEngine().S2F1, S2F1Definition(), ref index, frame));
         }
 
         [Fact]

@@ -143,7 +143,7 @@ namespace SecsDecoding
 
                 if (dataItem.GetChildren()[i].GetDataType() == DataEntity.DataItem.eDataType.Any)
                 {
-                    pi_Data = _tmpDataObject.GetType().GetProperty(dataItem.GetChildren()[i].DataName + "_DataFormat");
+                    pi_Data = _tmpDataObject.GetType().GetProperty(dataItem.GetChildren()[i].DataName + "_Type");
                     pi_Data.SetValue(_tmpDataObject, (DataEntity.DataItem.eDataType)bDataFormat, null);
                 }
 
@@ -155,7 +155,7 @@ namespace SecsDecoding
                     case 3:
                         if (!dataItem.GetChildren()[i].Fixed)
                         {
-                            pi_Data = _tmpDataObject.GetType().GetProperty(dataItem.GetChildren()[i].DataName + "_ItemCount");
+                            pi_Data = _tmpDataObject.GetType().GetProperty(dataItem.GetChildren()[i].DataName + "_Length");
                             pi_Data.SetValue(_tmpDataObject, (DataEntity.DataItem.eDataType)_DataCount, null);
                         }
                         pi_Data = _tmpDataObject.GetType().GetProperty(dataItem.GetChildren()[i].DataName);
@@ -558,7 +558,7 @@ namespace SecsDecoding
             {
                 if (!dataItem.Fixed)
                 {
-                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_ItemCount");
+                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_Length");
                     pi_Data.SetValue(dataObject, dataLength / 4, null);
                 }
 
@@ -789,7 +789,7 @@ namespace SecsDecoding
             {
                 if (!dataItem.Fixed)
                 {
-                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_ItemCount");
+                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_Length");
                     pi_Data.SetValue(dataObject, dataLength, null);
                 }
 
@@ -990,7 +990,7 @@ namespace SecsDecoding
             {
                 if (!dataItem.Fixed)
                 {
-                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_ItemCount");
+                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_Length");
                     pi_Data.SetValue(dataObject, dataLength, null);
                 }
 
@@ -1171,7 +1171,7 @@ namespace SecsDecoding
             {
                 if (!dataItem.Fixed)
                 {
-                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_ItemCount");
+                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_Length");
                     pi_Data.SetValue(dataObject, dataLength / 2, null);
                 }
 
@@ -1400,7 +1400,7 @@ namespace SecsDecoding
             {
                 if (!dataItem.Fixed)
                 {
-                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_ItemCount");
+                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_Length");
                     pi_Data.SetValue(dataObject, dataLength, null);
                 }
 
@@ -1624,7 +1624,7 @@ namespace SecsDecoding
             {
                 if (!dataItem.Fixed)
                 {
-                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_ItemCount");
+                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_Length");
                     pi_Data.SetValue(dataObject, dataLength / 4, null);
                 }
 
@@ -1855,7 +1855,7 @@ namespace SecsDecoding
             {
                 if (!dataItem.Fixed)
                 {
-                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_ItemCount");
+                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_Length");
                     pi_Data.SetValue(dataObject, dataLength / 2, null);
                 }
 
@@ -2087,7 +2087,7 @@ namespace SecsDecoding
             {
                 if (!dataItem.Fixed)
                 {
-                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_ItemCount");
+                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_Length");
                     pi_Data.SetValue(dataObject, dataLength / 8, null);
                 }
 
@@ -2318,7 +2318,7 @@ namespace SecsDecoding
             {
                 if (!dataItem.Fixed)
                 {
-                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_ItemCount");
+                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_Length");
                     pi_Data.SetValue(dataObject, dataLength / 8, null);
                 }
 
@@ -2547,7 +2547,7 @@ namespace SecsDecoding
             {
                 if (!dataItem.Fixed)
                 {
-                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_ItemCount");
+                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_Length");
                     pi_Data.SetValue(dataObject, dataLength / 4, null);
                 }
 
@@ -2775,7 +2775,7 @@ namespace SecsDecoding
             {
                 if (!dataItem.Fixed)
                 {
-                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_ItemCount");
+                    pi_Data = dataObject.GetType().GetProperty(dataItem.DataName + "_Length");
                     pi_Data.SetValue(dataObject, dataLength / 8, null);
                 }
 

@@ -289,9 +289,9 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data
         private void CreateData_Any(ref Struct.DataBlock o, object obj, string vPropertyName, int vLength, bool vIsFixed)
         {
             // The wire type is chosen at run time from a companion property named DataName +
-            // "_TYPE". For a child named VALUE, that is VALUE_TYPE, which must hold an eDataType
+            // "_Type". For a child named F_ANY, that is F_ANY_Type, which must hold an eDataType
             // value.
-            System.Reflection.PropertyInfo p = obj.GetType().GetProperty(vPropertyName + "_TYPE");
+            System.Reflection.PropertyInfo p = obj.GetType().GetProperty(vPropertyName + "_Type");
             Struct.DataEntity.DataItem.eDataType vType =
                 (Struct.DataEntity.DataItem.eDataType)p.GetValue(obj, null);
             
