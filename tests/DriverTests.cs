@@ -163,11 +163,13 @@ namespace Tests
             Server server = new Server(1024);
             Client client = new Client(1024);
             byte[] atServer = null, atClient = null;
-            ManualResetEvent serverGot = new ManualResetEvent(false), clientGot = new ManualResetEvent(false), connected = new ManualResetEvent(false);
+            ManualResetEvent serverGot = new ManualResetEvent(false), clientGot = new ManualResetEvent(false), connected = new ManualResetEvent(false), disconnected = new ManualResetEvent(false), closed = new ManualResetEvent(false);
             server.ConnectRequest += socket => server.ConnectResponse(socket, true);
             server.RecvBytes += bytes => { atServer = bytes; serverGot.Set(); };
-            client.RecvBytes += bytes => { atClient = bytes; clientGot.Set(); };
+            // The client's handler is still running when Disconnect closes the socket.
+            client.RecvBytes += bytes => { atClient = bytes; clientGot.Set(); closed.WaitOne(5000); };
             client.ConnectedSocket += () => connected.Set();
+            client.DisConnectedSocket += socket => disconnected.Set();
             try
             {
                 server.Start("127.0.0.1", port);
@@ -183,6 +185,9 @@ namespace Tests
                 Assert.Equal(2, server.SendMsg(0, new byte[] { 9, 8 }));
                 Assert.True(clientGot.WaitOne(5000));
                 Assert.Equal(new byte[] { 9, 8 }, atClient);
+                client.Disconnect();
+                closed.Set();
+                Assert.True(disconnected.WaitOne(5000));
             }
             finally
             {

@@ -88,7 +88,7 @@ namespace WELVOBEX.Framework.Socket
                     // Any socket error ends the loop the same way a remote close does.
                     break;
                 }
-            } while (mSocket.Connected);
+            } while (mSocket != null && mSocket.Connected);
 
             // Raised once however the loop ended, from the receive thread, always with a null
             // argument because the delegate type is shared with Server.

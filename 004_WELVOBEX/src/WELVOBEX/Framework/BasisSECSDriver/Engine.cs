@@ -362,7 +362,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver
                 this.m_oSecsDriver.UnrecognizedFunction += new UnrecognizedEventHandler(HandleUnrecognizedFunction);
                 this.m_oSecsDriver.InvalidMessage += new InvalidMessageEventHandler(HandleInvalidMessage);
                 this.m_oSecsDriver.DeviceID = this.Config.DeviceID;
-                this.m_oSecsDriver.StateChanged += new StateChangeEventHandler(HandleSeparateRequest);
+                this.m_oSecsDriver.ControlStateChanged += new StateChangeEventHandler(HandleSeparateRequest);
                 this.m_oSecsDriver.SecondaryMessageReceived += new MessageEventHandler(HandleSecondaryMessage);
                 this.m_oSecsDriver.ErrorOccurred += new ErrorEventHandler(HandleDriverError);
 

@@ -102,7 +102,7 @@ namespace WELVOBEX.Framework.Socket
                 }
             }
             //현재까지 해당 클라이언트 통신이 연결되어있으면 다시 수신을 시도함
-            while (this.mSocket.Connected == true);
+            while (this.mSocket != null && this.mSocket.Connected == true);
 
             // The loop also ends when another thread closes the socket, so DisConnectedSocket
             // fires for a local Disconnect as well as a remote close. The argument is always null
