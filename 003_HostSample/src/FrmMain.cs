@@ -266,7 +266,12 @@ namespace Host_Sample
 
                 if (mTmrAutoSend != null)
                 {
-                    mTmrAutoSend.Stop();
+                    // The lock keeps a send that has just read "Stop" from starting the timer
+                    // again after this Stop.
+                    lock (mTmrAutoSend)
+                    {
+                        mTmrAutoSend.Stop();
+                    }
                 }
             }
         }
@@ -274,13 +279,20 @@ namespace Host_Sample
         /// <summary>
         /// Runs on a thread-pool thread. Stopping the timer around the send keeps ticks from
         /// overlapping, so each send starts one interval after the previous one finished. The
-        /// sender and args are null, which btnS2F1_Click never reads.
+        /// sender and args are null, which btnS2F1_Click never reads. The timer starts again only
+        /// while auto-send is on, so a Stop clicked during a send holds.
         /// </summary>
         void mTmrAutoSend_Elapsed(object sender, ElapsedEventArgs e)
         {
             mTmrAutoSend.Stop();
             btnS2F1_Click(null, null);
-            mTmrAutoSend.Start();
+            lock (mTmrAutoSend)
+            {
+                if (btnAutoSend.Text == "Stop")
+                {
+                    mTmrAutoSend.Start();
+                }
+            }
         }
         #endregion
         #region Button Event

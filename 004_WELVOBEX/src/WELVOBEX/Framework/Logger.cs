@@ -228,17 +228,17 @@ namespace WELVOBEX.Framework
                         // DAY mode produces one file per date, for example TMON_2006-09-21.LOG.
                         // Append mode keeps earlier lines when the process restarts on the same
                         // day.
-                        this.LogWriter = new StreamWriter(this._LogFolder + @"\" + this._LogTitle + "_" + pDateTime.ToString("yyyy-MM-dd") + ".LOG", true, Encoding.Default);
+                        this.LogWriter = new StreamWriter(Path.Combine(this._LogFolder, this._LogTitle + "_" + pDateTime.ToString("yyyy-MM-dd") + ".LOG"), true, Encoding.Default);
                     }
                     else
                     {
-                        if (!Directory.Exists(this._LogFolder + @"\" + pDateTime.ToString("yyyy-MM-dd")))
-                            Directory.CreateDirectory(this._LogFolder + @"\" + pDateTime.ToString("yyyy-MM-dd"));
+                        if (!Directory.Exists(Path.Combine(this._LogFolder, pDateTime.ToString("yyyy-MM-dd"))))
+                            Directory.CreateDirectory(Path.Combine(this._LogFolder, pDateTime.ToString("yyyy-MM-dd")));
 
                         // HOUR files go into a per-date subfolder, for example
                         // LogFolder\2006-09-21\TMON_2006-09-21 PM 03.LOG. The exact AM/PM text
                         // depends on the current culture.
-                        this.LogWriter = new StreamWriter(this._LogFolder + @"\" + pDateTime.ToString("yyyy-MM-dd") + @"\" + this._LogTitle + "_" + pDateTime.ToString("yyyy-MM-dd tt hh") + ".LOG", true, Encoding.Default);
+                        this.LogWriter = new StreamWriter(Path.Combine(this._LogFolder, pDateTime.ToString("yyyy-MM-dd"), this._LogTitle + "_" + pDateTime.ToString("yyyy-MM-dd tt hh") + ".LOG"), true, Encoding.Default);
                     }
                 }
                 catch (Exception err) { throw err; }

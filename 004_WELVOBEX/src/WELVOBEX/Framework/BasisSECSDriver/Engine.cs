@@ -366,6 +366,15 @@ namespace WELVOBEX.Framework.BasisSECSDriver
                 this.m_oSecsDriver.SecondaryMessageReceived += new MessageEventHandler(HandleSecondaryMessage);
                 this.m_oSecsDriver.ErrorOccurred += new ErrorEventHandler(HandleDriverError);
 
+                if (this.Config.SECS1Logger != null && this.Config.SECS1Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
+                {
+                    this.Config.SECS1Logger.Start();
+                }
+                if (this.Config.SECS2Logger != null && this.Config.SECS2Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
+                {
+                    this.Config.SECS2Logger.Start();
+                }
+
                 if (!this.m_oSecsDriver.LoadMessages(this.Config.LibraryPath))
                 {
                     throw new Exception("Can't start driver.");

@@ -127,7 +127,9 @@ namespace WELVOBEX.Framework.BasisSECSDriver
         #region [Public Method]
         public void Start()
         {
-            // No null check here, unlike INFO; call Start before logging.
+            // No null check here, unlike INFO; call Start before logging. The inner logger opens
+            // no file without a name, so it is named after its title.
+            Logger.Name = _LogTitle;
             Logger.Start();
         }
         public void INFO(string pLog)
