@@ -164,6 +164,32 @@ namespace Tests
         }
 
         [Fact]
+        public void ALibraryWithASharedReplySavesAndLoadsBackAsTheSameTree()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + FrmMain.BSM_EXT);
+            string[][] messages = { new[] { "EventReport", "11" }, new[] { "TraceReport", "11" }, new[] { "TraceAck", "12" } };
+            StringBuilder library = new StringBuilder("<?xml version=\"1.0\"?><root>");
+            foreach (string[] tMessage in messages)
+                library.Append("<" + tMessage[0] + "><data><stream>6</stream><function>" + tMessage[1] + "</function><direction>Both</direction>"
+                    + "<description /></data><structure><U1 name=\"ACK\" fixed=\"YES\" description=\"\" length=\"1\">0</U1></structure></" + tMessage[0] + ">");
+            File.WriteAllText(path, library.Append("</root>").ToString());
+            try
+            {
+                Answering("Open", () => Call("mnuLoadLibrary_Click"), path);
+                string before = Dump(Root);
+                Assert.Equal(2, Root.Nodes.Cast<TreeNode>().Count(t => t.Nodes[1].Text.Contains("TraceAck")));
+
+                Answering("OK", () => Call("mnuSave_Click"));
+                Answering("Open", () => Call("mnuLoadLibrary_Click"), path);
+                Assert.Equal(before, Dump(Root));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void EachValueIsCheckedAgainstItsType()
         {
             MessageNode header = (MessageNode)Root.Nodes[0].Nodes[0];
@@ -179,6 +205,14 @@ namespace Tests
             Control<RadioButton>("rdbI2").Checked = true;
             Assert.Equal(MessageNode.ITEM_TYPE_INT2, text.ItemType);
             Assert.Equal(string.Empty, text.Value);
+        }
+
+        [Fact]
+        public void AListItemCanBeMadeBinary()
+        {
+            MessageNode list = AddItem(Root.Nodes[0].Nodes[0], "rdbList", string.Empty, "L");
+            Control<RadioButton>("rdbBinary").Checked = true;
+            Assert.Equal(MessageNode.ITEM_TYPE_BINARY, list.ItemType);
         }
 
         [Fact]
@@ -214,6 +248,18 @@ namespace Tests
         }
 
         [Fact]
+        public void CancelledParametersLeaveTheDefaultsAndTheWindowAsTheyWere()
+        {
+            FrmOpenParameters.Info = new FrmOpenParameters.FrmInfo();
+            FrmOpenParameters.PortItem[] ports = FrmOpenParameters.Info.PortList;
+            Answering("Cancel", () => Call("mnuOpenParameters_Click"));
+            Assert.Equal(new[] { "Parameters" }, mAnswered);
+            Assert.Same(ports, FrmOpenParameters.Info.PortList);
+            Assert.Equal("EHOST - 127.0.0.1 - 5000", Control<ToolStripMenuItem>("mnuState").Text);
+            Assert.True(mForm.Visible);
+        }
+
+        [Fact]
         public void AHeaderWithAnEmptyFieldIsRefused()
         {
             MessageNode transaction = (MessageNode)Root.Nodes[0];
@@ -225,7 +271,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ClosingAskesToSaveOnlyAnEditedLibrary()
+        public void ClosingAsksToSaveOnlyAnEditedLibrary()
         {
             Select(Root.Nodes[0]);
             Control<TextBox>("txtTransactionDesc").Text = "Changed";

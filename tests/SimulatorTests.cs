@@ -74,9 +74,7 @@ namespace Tests
             BeanFactory.MainForm = new FrmMain();
             BeanFactory.MainForm.Show();
             int port = DriverTests.FreePort();
-            FrmOpenParameters.Info.PortList = new[] { new FrmOpenParameters.PortItem { Port = port } };
-            FrmOpenParameters.Info.LocalIPList = new[] { new FrmOpenParameters.IPItem { IP = "127.0.0.1" } };
-            FrmOpenParameters.Info.RemoteIPList = new[] { new FrmOpenParameters.IPItem { IP = "127.0.0.1" } };
+            FrmOpenParameters.Info.PortList = new[] { new FrmOpenParameters.PortItem(port) };
             Comunicator equipment = new Comunicator(), host = new Comunicator();
             try
             {

@@ -16,7 +16,11 @@ namespace AboutBox
             StartPosition = FormStartPosition.CenterScreen;
             MaximizeBox = false;
             MinimizeBox = false;
-            Controls.Add(new Label { Text = name.Name + " " + name.Version, Dock = DockStyle.Fill, TextAlign = System.Drawing.ContentAlignment.MiddleCenter });
+            Label lblName = new Label();
+            lblName.Text = name.Name + " " + name.Version;
+            lblName.Dock = DockStyle.Fill;
+            lblName.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            Controls.Add(lblName);
         }
     }
 }

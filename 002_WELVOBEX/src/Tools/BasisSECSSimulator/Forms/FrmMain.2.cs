@@ -43,7 +43,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             if (((RadioButton)sender).Checked == false)         return;
             if (((MessageNode)trvMessages.SelectedNode).Type != MessageNode.eType.eDataItem) return;
             if (((MessageNode)trvMessages.SelectedNode).ItemType == MessageNode.ITEM_TYPE_LIST
-                && ((RadioButton)sender).Text == "Binary")      return;
+                && ((RadioButton)sender).Text == "List")        return;
 
             MessageNode oNode = null;
             try

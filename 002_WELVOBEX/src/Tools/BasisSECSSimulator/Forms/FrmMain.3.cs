@@ -383,9 +383,20 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     CreateDataItem(ref pDoc, ref nDataItem, node);
                     nTransaction.AppendChild(nDataItem);
 
+                    // A reply that several transactions share is loaded under each of them, so a
+                    // reply already written the same way is written only once.
+                    bool tWritten = false;
+                    if (Convert.ToInt16(((MessageNode)node).Function) % 2 == 0)
+                    {
+                        foreach (XmlNode tWrittenNode in pDoc.DocumentElement.ChildNodes)
+                        {
+                            if (tWrittenNode.OuterXml == nTransaction.OuterXml) tWritten = true;
+                        }
+                    }
+
                     // This requires pDoc to have a root element already. Each transaction is
                     // appended to it in tree order.
-                    pDoc.DocumentElement.AppendChild(nTransaction);
+                    if (!tWritten) pDoc.DocumentElement.AppendChild(nTransaction);
                 }
             }
             catch (Exception e1)

@@ -142,6 +142,10 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             mnuHelp.DropDownItems.AddRange(new ToolStripItem[] { mnuHelpView, toolStripMenuItem1, mnuAbout });
             mnuSave.ShortcutKeys = Keys.Control | Keys.S;
             mnuCloseConnection.Enabled = false;
+            // The Edit items and their context-menu twins stay off until a node is chosen and
+            // EnabledEditMenu sets them.
+            foreach (ToolStripItem tItem in mnuEdit.DropDownItems)
+                tItem.Enabled = false;
             mnuState.Alignment = ToolStripItemAlignment.Right;
             menuStrip1.Items.AddRange(new ToolStripItem[] { mnuFile, mnuEdit, mnuSetting, mnuHelp, mnuState });
             menuStrip1.Name = "menuStrip1";
@@ -150,6 +154,8 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             ctmDataItem.Items.AddRange(new ToolStripItem[] { ctmMenuInsertItem, ctmMenuAddItem, ctmMenuBar1, ctmMenuDeleteItem, ctmMenuCopyItem,
                 ctmMenuCutItem, ctmMenuPastePrevious, ctmMenuPasteNext, ctmMenuPasteChild, ctmMenuBar2, ctmMenuGotoUp, ctmMenuGotoDown,
                 toolStripSeparator2, ctmMnuSendMessage });
+            foreach (ToolStripItem tItem in ctmDataItem.Items)
+                tItem.Enabled = false;
 
             // splitContainer: library on the left, logs on the right
             splitContainer.Dock = DockStyle.Fill;
@@ -246,7 +252,12 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             pLabel.SetBounds(10, 8, 300, 18);
         }
 
-        private static void Place(Control pControl, string pText, int pX, int pY, int pWidth = 0)
+        private static void Place(Control pControl, string pText, int pX, int pY)
+        {
+            Place(pControl, pText, pX, pY, 0);
+        }
+
+        private static void Place(Control pControl, string pText, int pX, int pY, int pWidth)
         {
             if (pText != null)
                 pControl.Text = pText;

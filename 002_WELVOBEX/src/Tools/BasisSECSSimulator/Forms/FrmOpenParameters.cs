@@ -19,24 +19,34 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
         public class IPItem
         {
             public string IP;
+
+            public IPItem(string pIP)
+            {
+                IP = pIP;
+            }
         }
 
         public class PortItem
         {
             public int Port;
+
+            public PortItem(int pPort)
+            {
+                Port = pPort;
+            }
         }
 
         public class FrmInfo
         {
             public Config.ePosition Position = Config.ePosition.EHOST;
             public Config.eConnectionType ConnectionType = Config.eConnectionType.HSMS_Active;
-            public IPItem[] LocalIPList = new IPItem[0];
-            public IPItem[] RemoteIPList = new IPItem[0];
-            public PortItem[] PortList = new PortItem[0];
+            public IPItem[] LocalIPList = new IPItem[] { new IPItem("127.0.0.1") };
+            public IPItem[] RemoteIPList = new IPItem[] { new IPItem("127.0.0.1") };
+            public PortItem[] PortList = new PortItem[] { new PortItem(5000) };
         }
 
         /// <summary>
-        /// Parameters of the next connection; the lists stay empty until the dialog is confirmed.
+        /// Parameters of the next connection: the dialog's defaults until it is confirmed.
         /// </summary>
         public static FrmInfo Info = new FrmInfo();
 
@@ -61,22 +71,31 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             cboConnectionType.DropDownStyle = ComboBoxStyle.DropDownList;
             cboConnectionType.Items.AddRange(new object[] { Config.eConnectionType.HSMS_Active, Config.eConnectionType.HSMS_Passive });
             cboConnectionType.SelectedItem = Info.ConnectionType;
-            txtLocalIP.Text = Info.LocalIPList.Length > 0 ? Info.LocalIPList[0].IP : "127.0.0.1";
-            txtRemoteIP.Text = Info.RemoteIPList.Length > 0 ? Info.RemoteIPList[0].IP : "127.0.0.1";
-            txtPort.Text = Info.PortList.Length > 0 ? Info.PortList[0].Port.ToString() : "5000";
+            txtLocalIP.Text = Info.LocalIPList[0].IP;
+            txtRemoteIP.Text = Info.RemoteIPList[0].IP;
+            txtPort.Text = Info.PortList[0].Port.ToString();
 
             string[] labels = { "Position", "Connection type", "Local IP", "Remote IP", "Port" };
             Control[] inputs = { cboPosition, cboConnectionType, txtLocalIP, txtRemoteIP, txtPort };
             for (int i = 0; i < labels.Length; i++)
             {
-                Controls.Add(new Label { Text = labels[i], Location = new Point(12, 15 + i * 30), AutoSize = true });
+                Label tLabel = new Label();
+                tLabel.Text = labels[i];
+                tLabel.Location = new Point(12, 15 + i * 30);
+                tLabel.AutoSize = true;
+                Controls.Add(tLabel);
                 inputs[i].Location = new Point(130, 12 + i * 30);
                 inputs[i].Width = 155;
                 Controls.Add(inputs[i]);
             }
 
-            Button btnOK = new Button { Text = "OK", Location = new Point(129, 168) };
-            Button btnCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(210, 168) };
+            Button btnOK = new Button();
+            btnOK.Text = "OK";
+            btnOK.Location = new Point(129, 168);
+            Button btnCancel = new Button();
+            btnCancel.Text = "Cancel";
+            btnCancel.DialogResult = DialogResult.Cancel;
+            btnCancel.Location = new Point(210, 168);
             btnOK.Click += new EventHandler(btnOK_Click);
             Controls.Add(btnOK);
             Controls.Add(btnCancel);
@@ -94,9 +113,9 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             }
             Info.Position = (Config.ePosition)cboPosition.SelectedItem;
             Info.ConnectionType = (Config.eConnectionType)cboConnectionType.SelectedItem;
-            Info.LocalIPList = new IPItem[] { new IPItem { IP = txtLocalIP.Text.Trim() } };
-            Info.RemoteIPList = new IPItem[] { new IPItem { IP = txtRemoteIP.Text.Trim() } };
-            Info.PortList = new PortItem[] { new PortItem { Port = port } };
+            Info.LocalIPList = new IPItem[] { new IPItem(txtLocalIP.Text.Trim()) };
+            Info.RemoteIPList = new IPItem[] { new IPItem(txtRemoteIP.Text.Trim()) };
+            Info.PortList = new PortItem[] { new PortItem(port) };
             DialogResult = DialogResult.OK;
         }
     }

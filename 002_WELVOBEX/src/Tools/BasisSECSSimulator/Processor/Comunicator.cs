@@ -16,6 +16,11 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
     /// </summary>
     public class Comunicator
     {
+        #region Field
+
+        /// <summary>
+        /// State of the link: TCP down, TCP up, or selected for data messages.
+        /// </summary>
         public enum eDriverState { DisConnected, Connected, Selected }
 
         private const byte STYPE_DATA = 0;
@@ -25,6 +30,9 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
         private const byte STYPE_LINKTEST_RSP = 6;
         private const byte STYPE_SEPARATE_REQ = 9;
 
+        /// <summary>
+        /// Current state of the link.
+        /// </summary>
         public eDriverState DriverState = eDriverState.DisConnected;
 
         private Client mClient;
@@ -35,6 +43,13 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
         private uint mSystemBytes;
         private readonly List<byte> mRecvBuffer = new List<byte>();
 
+        #endregion
+
+        #region public methods
+
+        /// <summary>
+        /// Opens the link with the parameters in FrmOpenParameters.Info.
+        /// </summary>
         public void Start()
         {
             mPort = FrmOpenParameters.Info.PortList[0].Port;
@@ -64,6 +79,9 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
             }
         }
 
+        /// <summary>
+        /// Sends Separate.req if the link is up, then closes it.
+        /// </summary>
         public void Stop()
         {
             if (mTmrConnect != null)
@@ -95,6 +113,10 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
             SendData(tHeader, wait, NextSystemBytes());
         }
 
+        #endregion
+
+        #region Send
+
         private uint NextSystemBytes()
         {
             return ++mSystemBytes;
@@ -107,8 +129,9 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
             {
                 body = SecsItemCodec.Encode(pHeader);
             }
-            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+            catch (Exception ex)
             {
+                if (!(ex is FormatException || ex is OverflowException)) throw;
                 Log2("Failed to encode " + pHeader.ItemName + ": " + ex.Message);
                 return;
             }
@@ -165,6 +188,8 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
         {
             return "S" + (pFrame[6] & 0x7F) + "F" + pFrame[7] + ((pFrame[6] & 0x80) != 0 ? " W" : string.Empty) + " SystemBytes=" + SystemBytes(pFrame);
         }
+
+        #endregion
 
         #region Socket events
 
@@ -223,6 +248,8 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
         }
 
         #endregion
+
+        #region Receive
 
         private void Received(byte[] pFrame)
         {
@@ -300,6 +327,10 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
             return null;
         }
 
+        #endregion
+
+        #region Main form
+
         /// <summary>
         /// Runs a read of the library tree on the form's thread.
         /// </summary>
@@ -320,5 +351,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
         {
             BeanFactory.MainForm.DisplaySECS2Log(pLog);
         }
+
+        #endregion
     }
 }
