@@ -240,25 +240,31 @@ namespace Host_Sample
             // renaming the caption breaks the toggle.
             if(btnAutoSend.Text=="Start")
             {
-                btnAutoSend.Text = "Stop";
-
-                // The timer is created once and then reused, so Elapsed is subscribed only once
-                // and a restart never doubles the sends.
-                if (mTmrAutoSend == null)
+                try
                 {
-                    // System.Timers.Timer takes milliseconds. The text must parse as an Int32
-                    // above zero, or Convert or the timer throws.
-                    mTmrAutoSend = new System.Timers.Timer(Convert.ToInt32(txtInterval.Text));
-                    mTmrAutoSend.Elapsed += new System.Timers.ElapsedEventHandler(mTmrAutoSend_Elapsed);
+                    // The timer is created once and then reused, so Elapsed is subscribed only
+                    // once and a restart never doubles the sends.
+                    if (mTmrAutoSend == null)
+                    {
+                        // System.Timers.Timer takes milliseconds. The text must parse as an Int32
+                        // above zero, or Convert or the timer throws, and auto-send stays off.
+                        mTmrAutoSend = new System.Timers.Timer(Convert.ToInt32(txtInterval.Text));
+                        mTmrAutoSend.Elapsed += new System.Timers.ElapsedEventHandler(mTmrAutoSend_Elapsed);
+                    }
+                    else
+                    {
+                        // The timer is stopped before the new interval is applied and then started
+                        // again below.
+                        mTmrAutoSend.Stop();
+                        mTmrAutoSend.Interval = Convert.ToInt32(txtInterval.Text);
+                    }
+                    btnAutoSend.Text = "Stop";
+                    mTmrAutoSend.Start();
                 }
-                else
+                catch (Exception ex)
                 {
-                    // The timer is stopped before the new interval is applied and then started
-                    // again below.
-                    mTmrAutoSend.Stop();
-                    mTmrAutoSend.Interval = Convert.ToInt32(txtInterval.Text);
+                    AddLog(@"[ERROR] btnAutoSend_Click DESC=" + ex.Message);
                 }
-                mTmrAutoSend.Start();
             }
             else
             {

@@ -146,6 +146,7 @@ namespace WELVOBEX.Framework
 		/// </summary>
 		public void Dispose()
 		{
+			Application.ApplicationExit -= new EventHandler( this.Application_ApplicationExit );
 			try
 			{
 				mThdFileWriter.Abort();
@@ -228,9 +229,10 @@ namespace WELVOBEX.Framework
 					// Backup
 					ThreadPool.QueueUserWorkItem( new WaitCallback(this.DeleteOldLogFile), null );				
 
-					// Make New Writer
-					mCheckedDate = pDate;
+					// Make New Writer. The date is recorded only once the file is open, so a
+					// failed open is tried again with the next entry.
 					CreateStream(pDate);
+					mCheckedDate = pDate;
 				}
 			}
 			else
@@ -253,8 +255,8 @@ namespace WELVOBEX.Framework
 					}	
 
 					// Make New Writer
-					mCheckedDate = pDate;
 					CreateStream(pDate);
+					mCheckedDate = pDate;
 				}
 				
 			}
@@ -415,6 +417,9 @@ namespace WELVOBEX.Framework
 						TextWriter.Synchronized( mStream ).Write( mLogData.Log );
 						TextWriter.Synchronized( mStream ).Flush();
 					}
+					// The sleep is inside the try, so an abort between passes also drains the
+					// queue below.
+					System.Threading.Thread.Sleep(1);
 				}
 				catch(ThreadAbortException)
 				{
@@ -422,11 +427,14 @@ namespace WELVOBEX.Framework
 					{
 						// On abort from Dispose, the finalizer or application exit, drains the
 						// rest of the queue and closes the file before the loop ends.
-						while(mWaitingLog.Count>0 )
+						lock( mWaitingLog )
 						{
-							mLogData = mWaitingLog.Dequeue();
-							CheckDate(mLogData.Date);
-							TextWriter.Synchronized( mStream ).Write( mLogData.Log );							
+							while(mWaitingLog.Count>0 )
+							{
+								mLogData = mWaitingLog.Dequeue();
+								CheckDate(mLogData.Date);
+								TextWriter.Synchronized( mStream ).Write( mLogData.Log );							
+							}
 						}
 						
 						TextWriter.Synchronized( mStream ).Flush();
@@ -441,7 +449,6 @@ namespace WELVOBEX.Framework
 				
 				// Cleared so an entry is not written again on a pass that finds the queue empty.
 				mLogData = null;
-				System.Threading.Thread.Sleep(1);
 			}
 		}
 

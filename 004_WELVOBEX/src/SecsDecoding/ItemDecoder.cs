@@ -83,18 +83,18 @@ namespace SecsDecoding
                 if (dataItem.GetChildren()[i].GetDataType() == DataEntity.DataItem.eDataType.Any)
                 {
                     //1Byte인지 체크진행
-                    if (Convert.ToString(bDataFormat, 2).PadLeft(8, '0').EndsWith("0001"))
+                    if (Convert.ToString(bDataFormat, 2).PadLeft(8, '0').EndsWith("01"))
                     {
                         _DataCount = Convert.ToInt32(msgBytes[index++]);
                     }
                     //2Byte인지 체크진행
-                    else if (Convert.ToString(bDataFormat, 2).PadLeft(8, '0').EndsWith("0010"))
+                    else if (Convert.ToString(bDataFormat, 2).PadLeft(8, '0').EndsWith("10"))
                     {
                         _ByteData = Convert.ToString(msgBytes[index++], 2).PadLeft(8, '0') + Convert.ToString(msgBytes[index++], 2).PadLeft(8, '0');
                         _DataCount = Convert.ToInt32(_ByteData, 2);
                     }
                     //3Byte인지 체크진행
-                    else if (Convert.ToString(bDataFormat, 2).PadLeft(8, '0').EndsWith("0011"))
+                    else if (Convert.ToString(bDataFormat, 2).PadLeft(8, '0').EndsWith("11"))
                     {
                         _ByteData = Convert.ToString(msgBytes[index++], 2).PadLeft(8, '0') + Convert.ToString(msgBytes[index++], 2).PadLeft(8, '0') +
                              Convert.ToString(msgBytes[index++], 2).PadLeft(8, '0');
@@ -391,18 +391,18 @@ namespace SecsDecoding
 
 
                     //1Byte인지 체크진행
-                    if (Convert.ToString(bDataFormat, 2).PadLeft(8, '0').EndsWith("0001"))
+                    if (Convert.ToString(bDataFormat, 2).PadLeft(8, '0').EndsWith("01"))
                     {
                         _DataCount = Convert.ToInt32(msgBytes[index++]);
                     }
                     //2Byte인지 체크진행
-                    else if (Convert.ToString(bDataFormat, 2).PadLeft(8, '0').EndsWith("0010"))
+                    else if (Convert.ToString(bDataFormat, 2).PadLeft(8, '0').EndsWith("10"))
                     {
                         _ByteData = Convert.ToString(msgBytes[index++], 2).PadLeft(8, '0') + Convert.ToString(msgBytes[index++], 2).PadLeft(8, '0');
                         _DataCount = Convert.ToInt32(_ByteData, 2);
                     }
                     //3Byte인지 체크진행
-                    else if (Convert.ToString(bDataFormat, 2).PadLeft(8, '0').EndsWith("0011"))
+                    else if (Convert.ToString(bDataFormat, 2).PadLeft(8, '0').EndsWith("11"))
                     {
                         _ByteData = Convert.ToString(msgBytes[index++], 2).PadLeft(8, '0') + Convert.ToString(msgBytes[index++], 2).PadLeft(8, '0') + Convert.ToString(msgBytes[index++], 2).PadLeft(8, '0');
                         _DataCount = Convert.ToInt32(_ByteData, 2);
@@ -423,7 +423,12 @@ namespace SecsDecoding
                                 dataBlock.LogXmlItem(string.Empty, (DataEntity.DataItem.eDataType)bDataFormat, _DataCount, true, string.Empty);
                             }
 
-                            DecodeMessage(ref dataBlock, ref index, _DataCount, msgBytes);
+                            // A count of 0 would read on without limit, so an empty list reads
+                            // no children and the next item starts where its header ended.
+                            if (_DataCount > 0)
+                                DecodeMessage(ref dataBlock, ref index, _DataCount, msgBytes);
+                            else
+                                index -= 1;
 
                             if (_DataCount > 0)
                             {
@@ -575,6 +580,7 @@ namespace SecsDecoding
                     else if (!dataItem.Fixed)
                     {
                         Array.Resize<UInt32>(ref o_DataObject, dataLength / 4);
+                        pi_Data.SetValue(dataObject, o_DataObject, null);
                     }
 
                     if ((int)_Config.SECS2Logger.LogApplyMode != 0 || _Config.CreateXmlMessage)
@@ -806,6 +812,7 @@ namespace SecsDecoding
                     else if (!dataItem.Fixed)
                     {
                         Array.Resize<sbyte>(ref o_DataObject, dataLength);
+                        pi_Data.SetValue(dataObject, o_DataObject, null);
                     }
 
                     if ((int)_Config.SECS2Logger.LogApplyMode != 0 || _Config.CreateXmlMessage)
@@ -1007,6 +1014,7 @@ namespace SecsDecoding
                     else if (!dataItem.Fixed)
                     {
                         Array.Resize<byte>(ref o_DataObject, dataLength);
+                        pi_Data.SetValue(dataObject, o_DataObject, null);
                     }
 
                     if ((int)_Config.SECS2Logger.LogApplyMode != 0 || _Config.CreateXmlMessage)
@@ -1188,6 +1196,7 @@ namespace SecsDecoding
                     else if (!dataItem.Fixed)
                     {
                         Array.Resize<UInt16>(ref o_DataObject, dataLength / 2);
+                        pi_Data.SetValue(dataObject, o_DataObject, null);
                     }
 
 
@@ -1417,6 +1426,7 @@ namespace SecsDecoding
                     else if (!dataItem.Fixed)
                     {
                         Array.Resize<bool>(ref o_DataObject, dataLength);
+                        pi_Data.SetValue(dataObject, o_DataObject, null);
                     }
 
                     if ((int)_Config.SECS2Logger.LogApplyMode != 0 || _Config.CreateXmlMessage)
@@ -1641,6 +1651,7 @@ namespace SecsDecoding
                     else if (!dataItem.Fixed)
                     {
                         Array.Resize<Int32>(ref o_DataObject, dataLength / 4);
+                        pi_Data.SetValue(dataObject, o_DataObject, null);
                     }
 
                     if ((int)_Config.SECS2Logger.LogApplyMode != 0 || _Config.CreateXmlMessage)
@@ -1872,6 +1883,7 @@ namespace SecsDecoding
                     else if (!dataItem.Fixed)
                     {
                         Array.Resize<Int16>(ref o_DataObject, dataLength / 2);
+                        pi_Data.SetValue(dataObject, o_DataObject, null);
                     }
 
                     if ((int)_Config.SECS2Logger.LogApplyMode != 0 || _Config.CreateXmlMessage)
@@ -2104,6 +2116,7 @@ namespace SecsDecoding
                     else if (!dataItem.Fixed)
                     {
                         Array.Resize<Int64>(ref o_DataObject, dataLength / 8);
+                        pi_Data.SetValue(dataObject, o_DataObject, null);
                     }
 
                     if ((int)_Config.SECS2Logger.LogApplyMode != 0 || _Config.CreateXmlMessage)
@@ -2335,6 +2348,7 @@ namespace SecsDecoding
                     else if (!dataItem.Fixed)
                     {
                         Array.Resize<UInt64>(ref o_DataObject, dataLength / 8);
+                        pi_Data.SetValue(dataObject, o_DataObject, null);
                     }
 
                     if ((int)_Config.SECS2Logger.LogApplyMode != 0 || _Config.CreateXmlMessage)
@@ -2563,6 +2577,7 @@ namespace SecsDecoding
                     else if (!dataItem.Fixed)
                     {
                         Array.Resize<Single>(ref o_DataObject, dataLength / 4);
+                        pi_Data.SetValue(dataObject, o_DataObject, null);
                     }
 
                     if ((int)_Config.SECS2Logger.LogApplyMode != 0 || _Config.CreateXmlMessage)
@@ -2792,6 +2807,7 @@ namespace SecsDecoding
                     else if (!dataItem.Fixed)
                     {
                         Array.Resize<double>(ref o_DataObject, dataLength / 8);
+                        pi_Data.SetValue(dataObject, o_DataObject, null);
                     }
 
                     if ((int)_Config.SECS2Logger.LogApplyMode != 0 || _Config.CreateXmlMessage)

@@ -39,8 +39,8 @@ namespace WELVOBEX.Framework.Socket
                     if (mSocket.Connected)
                     {
                         mSocket.Shutdown(SocketShutdown.Both);
-                        mSocket.Close();
                     }
+                    mSocket.Close();
                     mSocket = null;
                 }
             }
@@ -54,7 +54,8 @@ namespace WELVOBEX.Framework.Socket
         /// </summary>
         public void AcceptConnect()
         {
-            while (mSocket.Connected)
+            // Close on another thread can null mSocket while a block is being handled.
+            while (mSocket != null && mSocket.Connected)
             {
                 if (mSocket == null)
                 {
@@ -143,8 +144,8 @@ namespace WELVOBEX.Framework.Socket
                             if (mSocket.Connected)
                             {
                                 mSocket.Shutdown(SocketShutdown.Both);
-                                mSocket.Close();
                             }
+                            mSocket.Close();
                         }
                         mSocket = null;
 

@@ -58,7 +58,16 @@ namespace WELVOBEX.Framework.Socket
                     // Receive returns 0 only when the peer has closed the connection.
                     if (recvDataSize > 0)
                     {
-                        RecvBytes(recvData);
+                        // As in AcceptUser, a missing or failing subscriber is only logged and the
+                        // connection keeps receiving.
+                        try
+                        {
+                            RecvBytes(recvData);
+                        }
+                        catch (Exception ex)
+                        {
+                            System.Console.WriteLine(ex.Message);
+                        }
                     }
                     else
                     {
@@ -82,8 +91,8 @@ namespace WELVOBEX.Framework.Socket
                         if (mSocket.Connected)
                         {
                             mSocket.Shutdown(SocketShutdown.Both);
-                            mSocket.Close();
                         }
+                        mSocket.Close();
                     }
                     // Any socket error ends the loop the same way a remote close does.
                     break;
@@ -107,7 +116,7 @@ namespace WELVOBEX.Framework.Socket
                 mSocket = null;
                 
                 // Parse throws FormatException for text that is not an address; that falls into
-                // the last catch and no event is raised.
+                // the last catch, which reports it through Error.
                 IPAddress addr = IPAddress.Parse(pRemoteIP);
                 IPEndPoint endpoint = new IPEndPoint(addr, pRemotePort);
 
@@ -153,6 +162,10 @@ namespace WELVOBEX.Framework.Socket
             }
             catch (System.Exception ex)
             {
+                if (this.Error != null)
+                {
+                    Error("네트워크 오류가 발생하였습니다.\r\n" + ex.Message);
+                }
             }
         }
 

@@ -21,8 +21,8 @@ namespace WELVOBEX.Framework.Socket
         // 연결된 사용자아이디와 IP를 저장한다.
         public ArrayList ArrayConnUser;
         /// <summary>
-        /// Receive thread of each accepted user, added in the same order as ArrayConnUser; Stop
-        /// pairs the two lists by index.
+        /// Receive thread of each accepted user, added and removed together with its user under a
+        /// lock on ArrayConnUser; Stop pairs the two lists by index.
         /// </summary>
         public ArrayList ArrayThd;  
 
@@ -89,12 +89,16 @@ namespace WELVOBEX.Framework.Socket
 
                 if (ArrayConnUser != null)
                 {
-                    for (int i = 0; i < ArrayConnUser.Count; i++)
+                    lock (ArrayConnUser)
                     {
-                        ((AcceptUser)ArrayConnUser[i]).Close();
-                        ((Thread)ArrayThd[i]).Abort();
+                        for (int i = 0; i < ArrayConnUser.Count; i++)
+                        {
+                            ((AcceptUser)ArrayConnUser[i]).Close();
+                            ((Thread)ArrayThd[i]).Abort();
+                        }
+                        ArrayConnUser.Clear();
+                        ArrayThd.Clear();
                     }
-                    ArrayConnUser.Clear();
                 }
 
                 if (mTcpListener != null)
@@ -189,8 +193,10 @@ namespace WELVOBEX.Framework.Socket
                 {
                     System.Net.Sockets.Socket newUser = mTcpListener.AcceptSocket();
                     // Raised on the listener thread, so the next accept waits until the handler
-                    // returns; the socket stays open until ConnectResponse decides.
-                    ConnectRequest(newUser);
+                    // returns; the socket stays open until ConnectResponse decides. With no
+                    // handler the connection is refused.
+                    if (ConnectRequest != null) ConnectRequest(newUser);
+                    else ConnectResponse(newUser, false);
                 }
             }
             catch (System.Threading.ThreadAbortException ex)
@@ -215,8 +221,12 @@ namespace WELVOBEX.Framework.Socket
         {
             try
             {
-                ((AcceptUser)ArrayConnUser[pUserIndex]).Close();
-                ArrayConnUser.RemoveAt(pUserIndex);
+                lock (ArrayConnUser)
+                {
+                    ((AcceptUser)ArrayConnUser[pUserIndex]).Close();
+                    ArrayConnUser.RemoveAt(pUserIndex);
+                    ArrayThd.RemoveAt(pUserIndex);
+                }
             }
             catch (System.Exception ex)
             {
@@ -245,10 +255,13 @@ namespace WELVOBEX.Framework.Socket
                     // starts, so the first data and a disconnect can already find it.
                     atUser.RecvBytes += new Socket.RecvByte(atUser_RecvBytes);
                     atUser.DisConnectedSocket += new Socket.DisConnectedSocket(atUser_DisConnected);
-                    ArrayConnUser.Add(atUser);
-                    Thread thd = new Thread(new ThreadStart(atUser.AcceptConnect));
-                    thd.Start();
-                    ArrayThd.Add(thd);
+                    lock (ArrayConnUser)
+                    {
+                        ArrayConnUser.Add(atUser);
+                        Thread thd = new Thread(new ThreadStart(atUser.AcceptConnect));
+                        thd.Start();
+                        ArrayThd.Add(thd);
+                    }
                 }
                 catch (System.Net.Sockets.SocketException ex)
                 {
@@ -307,24 +320,28 @@ namespace WELVOBEX.Framework.Socket
         {
             try
             {
-                for (int i = 0; i < ArrayConnUser.Count; i++)
+                lock (ArrayConnUser)
                 {
-                    try
+                    for (int i = 0; i < ArrayConnUser.Count; i++)
                     {
-                        if (pUser.Equals(((AcceptUser)ArrayConnUser[i])))
+                        try
                         {
-                            ((AcceptUser)ArrayConnUser[i]).Close();
-                            ArrayConnUser.RemoveAt(i);
-                            break;
-                        }
-                    }
-                    catch (System.Exception ex)
-                    {
-                        if (!mStop)
-                        {
-                            if (this.Error != null)
+                            if (pUser.Equals(((AcceptUser)ArrayConnUser[i])))
                             {
-                                Error(ex.Message);
+                                ((AcceptUser)ArrayConnUser[i]).Close();
+                                ArrayConnUser.RemoveAt(i);
+                                ArrayThd.RemoveAt(i);
+                                break;
+                            }
+                        }
+                        catch (System.Exception ex)
+                        {
+                            if (!mStop)
+                            {
+                                if (this.Error != null)
+                                {
+                                    Error(ex.Message);
+                                }
                             }
                         }
                     }

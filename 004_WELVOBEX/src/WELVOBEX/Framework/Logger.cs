@@ -109,6 +109,7 @@ namespace WELVOBEX.Framework
 
         public void Dispose()
         {
+            Application.ApplicationExit -= new EventHandler(Application_ApplicationExit);
             if (WriteThreadObject != null)
             {
                 try { WriteThreadObject.Abort(); }
@@ -338,7 +339,8 @@ namespace WELVOBEX.Framework
         private void writeLogText()
         {
             // This is the single consumer of the queue. Only this thread writes to LogWriter after
-            // Start, which keeps lines in enqueue order.
+            // Start, which keeps lines in enqueue order. The loop polls with a 1 ms sleep whether
+            // or not the queue was empty.
             while (true)
             {
                 try
@@ -360,16 +362,22 @@ namespace WELVOBEX.Framework
                         TextWriter.Synchronized(this.LogWriter).Write(CurrentLog.Text);
                         TextWriter.Synchronized(this.LogWriter).Flush();
                     }
+                    // The sleep is inside the try, so an abort between passes also drains the
+                    // queue below.
+                    Thread.Sleep(1);
                 }
                 catch (ThreadAbortException)
                 {
                     try
                     {
-                        while (this.LogQuene.Count > 0)
+                        lock (this.LogQuene)
                         {
-                            this.CurrentLog = this.LogQuene.Dequeue();
-                            this.setLogWriter(CurrentLog.Timestamp);
-                            TextWriter.Synchronized(this.LogWriter).Write(CurrentLog.Text);
+                            while (this.LogQuene.Count > 0)
+                            {
+                                this.CurrentLog = this.LogQuene.Dequeue();
+                                this.setLogWriter(CurrentLog.Timestamp);
+                                TextWriter.Synchronized(this.LogWriter).Write(CurrentLog.Text);
+                            }
                         }
                         TextWriter.Synchronized(this.LogWriter).Flush();
                         TextWriter.Synchronized(this.LogWriter).Close();
@@ -381,8 +389,6 @@ namespace WELVOBEX.Framework
                 }
                 catch (Exception) { }
                 CurrentLog = null;
-                // The loop polls with a 1 ms sleep whether or not the queue was empty.
-                Thread.Sleep(1);
             }
         }
 

@@ -38,6 +38,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
         private void TypeButtons_CheckedChanged(object sender, EventArgs e)
         {
             if (mIsLoading)                                     return;
+            if (trvMessages.SelectedNode == null)               return;
             // CheckedChanged fires for the button being cleared and for the one being set. Only
             // the newly checked button goes on, so each type change is handled once.
             if (((RadioButton)sender).Checked == false)         return;
@@ -154,6 +155,8 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
         #region mnuDeleteItem_Click
         private void mnuDeleteItem_Click(object sender, EventArgs e)
         {
+            if (trvMessages.SelectedNode == null) return;
+
             try
             {
                 trvMessages.BeginUpdate();
@@ -225,6 +228,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     aNode.Nodes.Insert(tIndex + 1, tNode);
                     trvMessages.SelectedNode = tNode;
                     if (tNode.Type == MessageNode.eType.eTransaction)                       CheckTransaction(tNode);
+                    mIsEdited = true;
 
                     trvMessages.EndUpdate();
                 }
@@ -232,7 +236,6 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
             catch (Exception) { }
             // This is reached only when no early return was taken, including after a swallowed
             // exception.
-            mIsEdited = true;
             trvMessages.EndUpdate();
         }
         #endregion
@@ -257,10 +260,10 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     aNode.Nodes.Insert(tIndex - 1, tNode);
                     trvMessages.SelectedNode = tNode;
                     if (tNode.Type == MessageNode.eType.eTransaction)                       CheckTransaction(tNode);
+                    mIsEdited = true;
                 }
             }
             catch (Exception) { }
-            mIsEdited = true;
             trvMessages.EndUpdate();
         }
         #endregion
@@ -471,9 +474,9 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     }
                     trvMessages.SelectedNode = oNode;
                 }
-                // The cut clipboard is cleared after one paste, even when the selected type took
-                // nothing. A copy can be pasted again and again.
-                mCutClipboard = null;
+                // The cut clipboard is cleared after one paste; it stays when the selected type
+                // took nothing. A copy can be pasted again and again.
+                if (oNode != null) mCutClipboard = null;
             }
             else if (mCopyClipboard != null)
             {

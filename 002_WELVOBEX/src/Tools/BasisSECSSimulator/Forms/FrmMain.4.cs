@@ -594,7 +594,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 						mArr[i]=string.Empty;
 					}
 
-					mValueText += (mValueText != string.Empty ? "|" :string.Empty)  + mArr[i];
+					mValueText += (i > 0 ? "|" :string.Empty)  + mArr[i];
 				}
 				pNode.Length = mArr.Length;
 				pNode.Value = mValueText;

@@ -161,6 +161,9 @@ namespace WELVOBEX.Framework.BasisSECSDriver
 
         public void Dispose()
         {
+            // A started engine stops its timers and socket first.
+            this.Stop();
+            Application.ApplicationExit -= new EventHandler(HandleApplicationExit);
             this.m_oUserObject = null;
             this.m_oSecsDriver = null;
             this.m_alSendMsgWaitQueue = null;
@@ -448,6 +451,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver
 
                 // timer stop
                 this.m_tmLinkTest.Stop();
+                this.m_tmT6.Stop();
 
                 if (this.Config.ConnectionType == Config.eConnectionType.Passive)
                 {
@@ -708,7 +712,11 @@ namespace WELVOBEX.Framework.BasisSECSDriver
             oTimer.Elapsed += new ElapsedEventHandler(T3Timer_Elapsed);
             oTimer.SetMessage(pMsg);
 
-            m_alSendMsgWaitQueue.Add(oTimer);
+            // The queue is shared with the receive thread and the T3 timers.
+            lock (m_oResSync)
+            {
+                m_alSendMsgWaitQueue.Add(oTimer);
+            }
             oTimer.Start();
 
             Console.WriteLine("비동기 메시지 보냈음! "
@@ -724,22 +732,30 @@ namespace WELVOBEX.Framework.BasisSECSDriver
         private bool FindSendWait(SECSMessage pMsg)
         {
             int iCount;
+            bool bFound;
 
-            for (iCount = 0; iCount < m_alSendMsgWaitQueue.Count; iCount++)
+            lock (m_oResSync)
             {
-                SecsDriverTimers.SecsMessageTimer oTimer = (SecsDriverTimers.SecsMessageTimer)m_alSendMsgWaitQueue[iCount];
-
-                if (oTimer.GetMessage().Header.SystemByte == pMsg.Header.SystemByte)
+                for (iCount = 0; iCount < m_alSendMsgWaitQueue.Count; iCount++)
                 {
-                    pMsg.DataBlock.MemoryData = oTimer.GetMessage().DataBlock.MemoryData;
-                    oTimer.Stop();
+                    SecsDriverTimers.SecsMessageTimer oTimer = (SecsDriverTimers.SecsMessageTimer)m_alSendMsgWaitQueue[iCount];
+
+                    if (oTimer.GetMessage().Header.SystemByte == pMsg.Header.SystemByte)
+                    {
+                        pMsg.DataBlock.MemoryData = oTimer.GetMessage().DataBlock.MemoryData;
+                        oTimer.Stop();
+                        oTimer = null;
+                        break;
+                    }
                     oTimer = null;
-                    break;
                 }
-                oTimer = null;
+
+                // The match is taken out under the same lock that found it.
+                bFound = iCount < m_alSendMsgWaitQueue.Count;
+                if (bFound) this.m_alSendMsgWaitQueue.RemoveAt(iCount);
             }
 
-            if (iCount >= m_alSendMsgWaitQueue.Count) //없다면 Timeout or Abort
+            if (!bFound) //없다면 Timeout or Abort
             {
                 if (this.Config.SECS2Logger != null && this.Config.SECS2Logger.LogApplyMode == SECSLogger.eLogApplyMode.CreateAndWrite)
                 {
@@ -753,8 +769,6 @@ namespace WELVOBEX.Framework.BasisSECSDriver
 
                 return false;
             }
-
-            this.m_alSendMsgWaitQueue.RemoveAt(iCount);
 
             return true;
         }
@@ -1344,7 +1358,10 @@ namespace WELVOBEX.Framework.BasisSECSDriver
         private void T3Timer_Elapsed(object pMsg, ElapsedEventArgs e)
         {
             ((SecsDriverTimers.SecsMessageTimer)pMsg).Stop();
-            this.m_alSendMsgWaitQueue.Remove(pMsg);
+            lock (m_oResSync)
+            {
+                this.m_alSendMsgWaitQueue.Remove(pMsg);
+            }
 
             if (this.DriverState != eDriverState.Selected)
             {
@@ -1367,6 +1384,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver
                         this.m_oS9Fx.Header.GetData()[6] = 9;
                         this.m_oS9Fx.Header.GetData()[7] = 9;
                     }
+                    this.m_oS9Fx.Header.MsgName = "S9F9";
                 }
             }
 

@@ -10,12 +10,12 @@ namespace WELVOBEX.Framework.BasisSECSDriver
         /// </summary>
         public SECSLogger()
         {
-            LogTitle = string.Empty;
-            LogFolder = string.Empty;
-            LogMode = "DAILY";
             // Logger is private and never reassigned after construction, so its null checks do not
             // fail for instances made through this constructor.
             Logger = new Logger();
+            LogTitle = string.Empty;
+            LogFolder = string.Empty;
+            LogMode = "DAILY";
         }
         #region [Type]
 

@@ -78,7 +78,8 @@ namespace WELVOBEX.Framework.Socket
                     if (recvSize > 0)
                     {
                         // 프로그램으로 전송
-                        RecvBytes(byteData);
+                        if (RecvBytes != null)
+                            RecvBytes(byteData);
                     }
                     else
                     {
@@ -91,7 +92,9 @@ namespace WELVOBEX.Framework.Socket
                         break;
                     }
                 }
-                catch (SocketException)
+                // A socket that Disconnect closed or cleared on another thread ends the loop the
+                // same way a socket error does.
+                catch (Exception)
                 {
                     if (mSocket != null && mSocket.Connected)
                     {
@@ -173,8 +176,10 @@ namespace WELVOBEX.Framework.Socket
             {
                 System.Console.WriteLine(objectDisposedException.Message);
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                if (!flagNeedErrorHandler && Error != null)
+                    Error("SECS Connect" + exception.Message);
             }
         }
 

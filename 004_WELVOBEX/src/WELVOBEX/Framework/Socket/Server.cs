@@ -134,18 +134,19 @@ namespace WELVOBEX.Framework.Socket
                 if (ArrayConnUser != null)
                 {
 
-                    // ArrayThd is indexed in step with ArrayConnUser. Entries removed from
-                    // ArrayConnUser by CloseSocket or a disconnect are not removed from ArrayThd,
-                    // so the two lists can point at different clients.
-                    for (int i = 0; i < ArrayConnUser.Count; i++)
+                    // ArrayThd is indexed in step with ArrayConnUser: CloseSocket and a disconnect
+                    // remove an entry from both under a lock on ArrayConnUser.
+                    lock (ArrayConnUser)
                     {
-                        ((AcceptUser)ArrayConnUser[i]).Close();
-                        ((Thread)ArrayThd[i]).Abort();
-                    }
+                        for (int i = 0; i < ArrayConnUser.Count; i++)
+                        {
+                            ((AcceptUser)ArrayConnUser[i]).Close();
+                            ((Thread)ArrayThd[i]).Abort();
+                        }
 
-                    // Only ArrayConnUser is cleared here; ArrayThd keeps its aborted thread
-                    // entries.
-                    ArrayConnUser.Clear();
+                        ArrayConnUser.Clear();
+                        ArrayThd.Clear();
+                    }
                 }
 
                 if (listener != null)
@@ -242,10 +243,11 @@ namespace WELVOBEX.Framework.Socket
                     // 요청이 들어오면
                     System.Net.Sockets.Socket tmpSocket = listener.AcceptSocket();
 
-                    // ConnectRequest is raised without a null check. The subscriber must call
-                    // ConnectResponse to accept or reject the socket; otherwise the socket is
-                    // neither tracked nor closed.
-                    ConnectRequest(tmpSocket);
+                    // The subscriber must call ConnectResponse to accept or reject the socket;
+                    // otherwise the socket is neither tracked nor closed. With no subscriber the
+                    // connection is refused.
+                    if (ConnectRequest != null) ConnectRequest(tmpSocket);
+                    else ConnectResponse(tmpSocket, false);
                 }
             }
             // 끊겨도 에러를 무시
@@ -264,9 +266,13 @@ namespace WELVOBEX.Framework.Socket
         {
             try
             {
-                ((AcceptUser)ArrayConnUser[(int)pUserIndex]).Close();
-                // The byte parameter limits the index to 0–255.
-                ArrayConnUser.RemoveAt((int)pUserIndex);
+                lock (ArrayConnUser)
+                {
+                    ((AcceptUser)ArrayConnUser[(int)pUserIndex]).Close();
+                    // The byte parameter limits the index to 0–255.
+                    ArrayConnUser.RemoveAt((int)pUserIndex);
+                    ArrayThd.RemoveAt((int)pUserIndex);
+                }
             }
             catch (Exception exception)
             {
@@ -293,12 +299,15 @@ namespace WELVOBEX.Framework.Socket
                    // never missed.
                    USER.RecvBytes += new RecvByte(P_RecvBytes);
                    USER.DisConnectedSocket += new DisConnectedSocket(P_DisConnectedSocket);
-                    ArrayConnUser.Add(USER);
+                    lock (ArrayConnUser)
+                    {
+                        ArrayConnUser.Add(USER);
 
-                    Thread threadRegister = new Thread(new ThreadStart(USER.AcceptConnect));
-                    threadRegister.Start();
-                    
-                    ArrayThd.Add(threadRegister);
+                        Thread threadRegister = new Thread(new ThreadStart(USER.AcceptConnect));
+                        threadRegister.Start();
+
+                        ArrayThd.Add(threadRegister);
+                    }
                 }
                 catch (SocketException socketException)
                 {
@@ -325,25 +334,29 @@ namespace WELVOBEX.Framework.Socket
         {
             try
             {
-                for (int i = 0; i < ArrayConnUser.Count; i++)
+                lock (ArrayConnUser)
                 {
-                    try
+                    for (int i = 0; i < ArrayConnUser.Count; i++)
                     {
-                        if (pSocket.Equals((AcceptUser)ArrayConnUser[i]))
+                        try
                         {
-                            ((AcceptUser)ArrayConnUser[i]).Close();
-                            // The loop breaks right after RemoveAt, so the index shift from
-                            // removing an item is never seen.
-                            ArrayConnUser.RemoveAt(i);
-                            break;
+                            if (pSocket.Equals((AcceptUser)ArrayConnUser[i]))
+                            {
+                                ((AcceptUser)ArrayConnUser[i]).Close();
+                                // The loop breaks right after RemoveAt, so the index shift from
+                                // removing an item is never seen.
+                                ArrayConnUser.RemoveAt(i);
+                                ArrayThd.RemoveAt(i);
+                                break;
+                            }
                         }
-                    }
-                    catch (Exception exception)
-                    {
-                        if (!flagNeedErrorHandler && Error != null)
-                            Error(exception.Message);
-                    }
+                        catch (Exception exception)
+                        {
+                            if (!flagNeedErrorHandler && Error != null)
+                                Error(exception.Message);
+                        }
 
+                    }
                 }
                 // 지운후에 DisConnected 이벤트 발생시킨다
                 if (DisConnectedSocket != null)

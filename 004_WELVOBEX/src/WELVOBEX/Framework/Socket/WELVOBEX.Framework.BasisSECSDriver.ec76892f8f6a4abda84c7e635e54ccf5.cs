@@ -25,8 +25,8 @@ namespace WELVOBEX.Framework.Socket
         }
 
         /// <summary>
-        /// Shuts down only a socket that still reports Connected, but always clears the field; any
-        /// exception is swallowed, and a second call does nothing. This path raises no
+        /// Shuts down only a socket that still reports Connected, but always closes and clears it;
+        /// any exception is swallowed, and a second call does nothing. This path raises no
         /// DisConnectedSocket.
         /// </summary>
         public void Close()
@@ -38,8 +38,8 @@ namespace WELVOBEX.Framework.Socket
                     if (this.mSocket.Connected)
                     {
                         this.mSocket.Shutdown(SocketShutdown.Both);
-                        this.mSocket.Close();
                     }
+                    this.mSocket.Close();
                     this.mSocket = null;
                 }
             }
@@ -119,8 +119,9 @@ namespace WELVOBEX.Framework.Socket
                         if (this.mSocket != null && this.mSocket.Connected)
                         {
                             this.mSocket.Shutdown(SocketShutdown.Both);
-                            this.mSocket.Close();
                         }
+                        if (this.mSocket != null)
+                            this.mSocket.Close();
                         this.mSocket = null;
                         if (this.mDisConnectedSocket != null)
                             this.mDisConnectedSocket(this);

@@ -295,8 +295,8 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data
             Struct.DataEntity.DataItem.eDataType vType =
                 (Struct.DataEntity.DataItem.eDataType)p.GetValue(obj, null);
             
-            // Only Ascii, Bool, Binary and the integer types are dispatched. For F4, F8, List or
-            // Any, nothing is written for this item.
+            // Ascii, Bool, Binary, the integer types, F4 and F8 are dispatched. For List or Any,
+            // nothing is written for this item.
             switch (vType)
             {
                 case Struct.DataEntity.DataItem.eDataType.Ascii:
@@ -332,6 +332,12 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data
                 case Struct.DataEntity.DataItem.eDataType.U8:
                     this.CreateData_U8(ref o, obj, vPropertyName, vLength, vIsFixed);
                     break;
+                case Struct.DataEntity.DataItem.eDataType.F4:
+                    this.CreateData_F4(ref o, obj, vPropertyName, vLength, vIsFixed);
+                    break;
+                case Struct.DataEntity.DataItem.eDataType.F8:
+                    this.CreateData_F8(ref o, obj, vPropertyName, vLength, vIsFixed);
+                    break;
             }
             p = null;
         }
@@ -340,11 +346,17 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data
         {
             System.Reflection.PropertyInfo p = obj.GetType().GetProperty(vPropertyName);
             string vItem = (string)p.GetValue(obj, null);
+            // As with the arrays of the other types, a null string is replaced by an empty one,
+            // which is stored back on the source object.
+            if (vItem == null)
+            {
+                p.SetValue(obj, string.Empty, null);
+                vItem = (string)p.GetValue(obj, null);
+            }
 
             // Non-fixed text takes its length from the byte count in Encoding.Default, the system
-            // ANSI code page. "ABC" gives 3, but multi-byte characters count as more than one. A
-            // null string makes GetByteCount throw ArgumentNullException. Fixed text uses the
-            // defined length instead.
+            // ANSI code page. "ABC" gives 3, but multi-byte characters count as more than one.
+            // Fixed text uses the defined length instead.
             if (vIsFixed == false) o.WriteItem(vPropertyName, Struct.DataEntity.DataItem.eDataType.Ascii, System.Text.Encoding.Default.GetByteCount(vItem), vIsFixed, vItem);
             else o.WriteItem(vPropertyName, Struct.DataEntity.DataItem.eDataType.Ascii, vLength, vIsFixed, vItem);
 

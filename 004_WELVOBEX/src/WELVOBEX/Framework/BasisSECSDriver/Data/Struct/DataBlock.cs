@@ -60,11 +60,13 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
         }
 
         /// <summary>
-        /// The finalizer releases the buffers through Dispose. If MsgData is a list shared through
-        /// SetSecs1Bytes, that list is also cleared when this block is collected.
+        /// The finalizer releases the buffers through Dispose. MsgData is dropped first, so a list
+        /// that a caller still holds (GetSecs1Bytes, SetSecs1Bytes) is not cleared when this block
+        /// is collected.
         /// </summary>
         ~DataBlock()
         {
+            MsgData = null;
             Dispose();   
         }
 
@@ -350,9 +352,9 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
                                 if (pDataType != DataEntity.DataItem.eDataType.I1) //sbyte
                                 {
-                                    // The whole array is copied, not only pIntLength elements. The
-                                    // logged text covers only the first pIntLength elements.
-                                    MsgData.AddRange((byte[])pObjValue);
+                                    // Only the first pIntLength elements are copied, as many as the
+                                    // header counts and the text logs.
+                                    MsgData.AddRange(((byte[])pObjValue).Take(pIntLength));
 
                                     for (int i = 0; i < pIntLength; i++)
                                     {
@@ -395,7 +397,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                             {
                                 if (pDataType != DataEntity.DataItem.eDataType.I1) //sbyte
                                 {
-                                    MsgData.AddRange((byte[])pObjValue);
+                                    MsgData.AddRange(((byte[])pObjValue).Take(pIntLength));
                                 }
                                 else
                                 {
@@ -913,7 +915,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                 default:
                     // Non-list items become a single element whose text is the logged value
                     // string. Array values are space-separated.
-                    sLogListHeader.Append("".PadLeft(PRE_INDEX_WIDTH) + "<" + pStrDest + ">" + pStrMsg + "</" + pStrDest + ">" + "\r\n");
+                    sLogListHeader.Append("".PadLeft(PRE_INDEX_WIDTH) + "<" + pStrDest + ">" + System.Security.SecurityElement.Escape(pStrMsg) + "</" + pStrDest + ">" + "\r\n");
                     break;
             }
 

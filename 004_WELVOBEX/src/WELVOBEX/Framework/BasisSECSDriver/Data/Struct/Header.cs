@@ -69,8 +69,8 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Header Clone()
         {
-            // Only name, stream, function and wait flag go through the constructor; device id,
-            // auto reply, timestamp and byte order are not copied here.
+            // Name, stream, function and wait flag go through the constructor, which also sets the
+            // byte order; the device id is copied below, auto reply and timestamp are not.
             var o =
                 new Header((string)
                     msgName.Clone(),
@@ -79,6 +79,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                     );
             o.Description = Description;
             o.Direction = Direction;
+            o.deviceId = deviceId;
             // The raw bytes are copied so changes to the clone do not reach this header; a null
             // name or data throws here.
             o.SetData((byte[])GetData().Clone());
