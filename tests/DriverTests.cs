@@ -22,9 +22,11 @@ namespace Tests
 
         /// <summary>
         /// The item definitions of Basis's S2F1, which the driver would read from its (hidden)
-        /// message library: lists of fixed and of variable items, with an Any item in each.
+        /// message library: lists of fixed and of variable items, with an Any item in each, and a
+        /// definition for each record of L_VAR. A fixed L_VAR holds one record, which decoding then
+        /// fills in place.
         /// </summary>
-        private static DataItem S2F1Definition()
+        private static DataItem S2F1Definition(bool pFixedVar = false, int pVarRecords = 1)
         {
             DataItem fixInfo = new DataItem(DataItem.eDataType.List, 2, true, "L_FIX_INFO");
             fixInfo.AddChild(new DataItem(DataItem.eDataType.Ascii, 10, true, "F_ASC"));
@@ -34,8 +36,8 @@ namespace Tests
             DataItem varInfo = new DataItem(DataItem.eDataType.List, 2, true, "L_VAR_INFO");
             varInfo.AddChild(new DataItem(DataItem.eDataType.I2, 10, false, "F_I2"));
             varInfo.AddChild(new DataItem(DataItem.eDataType.Any, 10, false, "F_ANY"));
-            DataItem variable = new DataItem(DataItem.eDataType.List, 10, false, "L_VAR");
-            variable.AddChild(varInfo);
+            DataItem variable = new DataItem(DataItem.eDataType.List, pFixedVar ? 1 : 10, pFixedVar, "L_VAR");
+            for (int i = 0; i < pVarRecords; i++) variable.AddChild(varInfo.Clone());
             DataItem info = new DataItem(DataItem.eDataType.List, 2, true, "L_INFO");
             info.AddChild(fix);
             info.AddChild(variable);
@@ -50,20 +52,36 @@ namespace Tests
         /// </summary>
         private static byte[] S2F1Frame(Config config)
         {
+            return S2F1Frame(config, message =>
+            {
+                message.L_INFO.L_FIX_Length = 1;
+                message.L_INFO.L_FIX[0].L_FIX_INFO.F_ASC = "BASISSECS";
+                message.L_INFO.L_FIX[0].L_FIX_INFO.F_ANY_Type = DataItem.eDataType.Ascii;
+                message.L_INFO.L_FIX[0].L_FIX_INFO.F_ANY = "A";
+                message.L_INFO.L_VAR_Length = 1;
+                message.L_INFO.L_VAR[0].L_VAR_INFO.F_I2 = new short[] { -1, 300 };
+                message.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY_Type = DataItem.eDataType.Binary;
+                message.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY = new byte[] { 10, 20 };
+            });
+        }
+
+        private static byte[] S2F1Frame(Config config, Action<SECSEngine.clsS2F1> pFill)
+        {
             SECSEngine.clsS2F1 message = new SECSEngine().S2F1;
             message.Header = new Header("S2F1", 2, 1, true);
             message.DataBlock = new DataBlock(config);
-            message.DataBlock.dataItem = S2F1Definition();
-            message.L_INFO.L_FIX_Length = 1;
-            message.L_INFO.L_FIX[0].L_FIX_INFO.F_ASC = "BASISSECS";
-            message.L_INFO.L_FIX[0].L_FIX_INFO.F_ANY_Type = DataItem.eDataType.Ascii;
-            message.L_INFO.L_FIX[0].L_FIX_INFO.F_ANY = "A";
-            message.L_INFO.L_VAR_Length = 1;
-            message.L_INFO.L_VAR[0].L_VAR_INFO.F_I2 = new short[] { -1, 300 };
-            message.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY_Type = DataItem.eDataType.Binary;
-            message.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY = new byte[] { 10, 20 };
+            pFill(message);
+            message.DataBlock.dataItem = S2F1Definition(false, message.L_INFO.L_VAR_Length);
             message.CreateMessage(message);
             return new byte[14].Concat(message.DataBlock.GetSecs1Bytes()).ToArray();
+        }
+
+        private static void Decode(Config config, SECSEngine.clsS2F1 pInto, DataItem pDefinition, byte[] pFrame)
+        {
+            DataBlock block = new DataBlock(config);
+            int index = 14;
+            new SecsDecoding.ItemDecoder(config).DecodeItems(ref block, pInto, pDefinition, ref index, pFrame);
+            Assert.Equal(pFrame.Length, index);
         }
 
         [Fact]
@@ -89,6 +107,59 @@ namespace Tests
             Assert.Equal(new byte[] { 10, 20 }, received.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY);
             Assert.Equal(2, received.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY_Length);
             Assert.Contains("<I2[2] '-1 300'></F_I2>", block.Secs2Data);
+
+            // Decoding again into the same record (a fixed L_VAR keeps it) replaces its array.
+            received.L_INFO.L_VAR_Length = 1;
+            received.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY_Type = DataItem.eDataType.Binary;
+            received.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY = new byte[] { 1, 2, 3 };
+            Decode(config, received, S2F1Definition(true), frame);
+            Assert.Equal(new byte[] { 10, 20 }, received.L_INFO.L_VAR[0].L_VAR_INFO.F_ANY);
+        }
+
+        [Fact]
+        public void AnyItemsOfEveryFormatAndUnsetTextAreWrittenAsTheirHeadersCount()
+        {
+            Config config = LoggingConfig();
+            object[][] anys = { new object[] { DataItem.eDataType.F4, new float[] { 1.5f } }, new object[] { DataItem.eDataType.F8, new double[] { 2.25 } },
+                new object[] { DataItem.eDataType.U1, new byte[] { 7, 8 } }, new object[] { DataItem.eDataType.Ascii, null } };
+            byte[] frame = S2F1Frame(config, message =>
+            {
+                // The fixed record's F_ANY and the last variable record's F_ANY are text left unset.
+                message.L_INFO.L_FIX_Length = 1;
+                message.L_INFO.L_VAR_Length = anys.Length;
+                for (int i = 0; i < anys.Length; i++)
+                {
+                    message.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type = (DataItem.eDataType)anys[i][0];
+                    if (anys[i][1] != null) message.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY = anys[i][1];
+                }
+            });
+
+            SECSEngine.clsS2F1 received = new SECSEngine().S2F1;
+            Decode(config, received, S2F1Definition(false, anys.Length), frame);
+            Assert.Equal(" ", received.L_INFO.L_FIX[0].L_FIX_INFO.F_ANY);
+            Assert.Equal(anys.Length, received.L_INFO.L_VAR_Length);
+            for (int i = 0; i < anys.Length; i++)
+            {
+                Assert.Equal(anys[i][0], received.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY_Type);
+                Assert.Equal(anys[i][1] ?? string.Empty, received.L_INFO.L_VAR[i].L_VAR_INFO.F_ANY);
+            }
+
+            // A binary array longer than its count sends only the counted bytes.
+            DataBlock block = new DataBlock(config);
+            block.WriteItem("F_BIN", DataItem.eDataType.Binary, 2, true, new byte[] { 1, 2, 3 });
+            Assert.Equal(new byte[] { 0x21, 2, 1, 2 }, block.GetSecs1Bytes());
+        }
+
+        [Fact]
+        public void AMessageOutsideTheLibraryIsLoggedItemByItem()
+        {
+            Config config = LoggingConfig();
+            byte[] body = { 0x01, 2, 0x01, 0, 0xA5, 1, 7, 0x25, 1, 1 };
+            DataBlock block = new DataBlock(config);
+            int index = 0;
+            new SecsDecoding.ItemDecoder(config).DecodeMessage(ref block, ref index, 0, body);
+            Assert.Equal("< [2|  < [0]/>|  <U1[1] '7'></>|>|<BOOLEAN[1] 'True'></>", block.Secs2Data.Replace("\r\n", "|"));
+            Assert.Equal(body.Length, index);
         }
 
         [Fact]
@@ -151,6 +222,8 @@ namespace Tests
             header.SetMessageLength(5);
             Assert.Equal(new byte[] { 0, 0, 0, 15, 1, 44, 0x81, 1, 0, 0, 1, 2, 3, 4 }, header.GetData());
             Assert.Equal(0x01020304u, header.SystemByte);
+            Assert.Equal((ushort)300, header.Clone().DeviceID);
+            Assert.Equal(header.GetData(), header.Clone().GetData());
 
             Header reply = new Header("S1F2", 1, 2, false);
             Assert.Equal(new byte[] { 0, 0, 0, 10, 0, 0, 1, 2 }, reply.GetData().Take(8).ToArray());
@@ -161,7 +234,7 @@ namespace Tests
         {
             int port = FreePort();
             Server server = new Server(1024);
-            Client client = new Client(1024);
+            Client client = new Client(1024), quiet = new Client(1024);
             byte[] atServer = null, atClient = null;
             ManualResetEvent serverGot = new ManualResetEvent(false), clientGot = new ManualResetEvent(false), connected = new ManualResetEvent(false), disconnected = new ManualResetEvent(false), closed = new ManualResetEvent(false);
             server.ConnectRequest += socket => server.ConnectResponse(socket, true);
@@ -185,6 +258,17 @@ namespace Tests
                 Assert.Equal(2, server.SendMsg(0, new byte[] { 9, 8 }));
                 Assert.True(clientGot.WaitOne(5000));
                 Assert.Equal(new byte[] { 9, 8 }, atClient);
+
+                // A client with no receive handler drops what it gets and keeps its link.
+                quiet.Connect("127.0.0.1", port);
+                for (int i = 0; i < 50 && server.ArrayConnUser.Count < 2; i++) Thread.Sleep(100);
+                serverGot.Reset();
+                Assert.Equal(1, server.SendMsg(1, new byte[] { 7 }));
+                Thread.Sleep(200);
+                Assert.Equal(1, quiet.SendMsg(new byte[] { 4 }));
+                Assert.True(serverGot.WaitOne(5000));
+                Assert.Equal(new byte[] { 4 }, atServer);
+
                 client.Disconnect();
                 closed.Set();
                 Assert.True(disconnected.WaitOne(5000));
@@ -192,6 +276,7 @@ namespace Tests
             finally
             {
                 client.Disconnect();
+                quiet.Disconnect();
                 server.Stop();
             }
         }
