@@ -259,15 +259,15 @@ namespace Tests
                 Assert.True(clientGot.WaitOne(5000));
                 Assert.Equal(new byte[] { 9, 8 }, atClient);
 
-                // A client with no receive handler drops what it gets and keeps its link.
+                // A client with no receive handler yet drops what it gets and keeps receiving.
                 quiet.Connect("127.0.0.1", port);
                 for (int i = 0; i < 50 && server.ArrayConnUser.Count < 2; i++) Thread.Sleep(100);
-                serverGot.Reset();
                 Assert.Equal(1, server.SendMsg(1, new byte[] { 7 }));
                 Thread.Sleep(200);
-                Assert.Equal(1, quiet.SendMsg(new byte[] { 4 }));
-                Assert.True(serverGot.WaitOne(5000));
-                Assert.Equal(new byte[] { 4 }, atServer);
+                ManualResetEvent quietGot = new ManualResetEvent(false);
+                quiet.RecvBytes += bytes => quietGot.Set();
+                Assert.Equal(1, server.SendMsg(1, new byte[] { 4 }));
+                Assert.True(quietGot.WaitOne(5000));
 
                 client.Disconnect();
                 closed.Set();

@@ -2,6 +2,7 @@ extern alias Simulator;
 
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -11,6 +12,7 @@ using Simulator::WELVOBEX.Tools.BasisSECSSimulator.Component;
 using Simulator::WELVOBEX.Tools.BasisSECSSimulator.Forms;
 using Simulator::WELVOBEX.Tools.BasisSECSSimulator.Processor;
 using Xunit;
+using SimSocket = Simulator::WELVOBEX.Framework.Socket;
 
 namespace Tests
 {
@@ -99,6 +101,94 @@ namespace Tests
                 host.Stop();
                 equipment.Stop();
                 BeanFactory.MainForm.Dispose();
+            }
+        }
+    
+        [Fact]
+        public void SimulatorSocketsKeepTheirLinksAndTheirListsInStep()
+        {
+            int port = DriverTests.FreePort();
+            SimSocket.Server server = new SimSocket.Server(1024);
+            SimSocket.Client a = new SimSocket.Client(1024), b = new SimSocket.Client(1024);
+            AutoResetEvent got = new AutoResetEvent(false), left = new AutoResetEvent(false), aUp = new AutoResetEvent(false), aGot = new AutoResetEvent(false);
+            server.ConnectRequest += socket => server.ConnectResponse(socket, true);
+            server.RecvBytes += bytes => got.Set();
+            server.DisConnectedSocket += user => left.Set();
+            a.ConnectedSocket += () => aUp.Set();
+            try
+            {
+                server.Start("127.0.0.1", port);
+                for (int i = 0; i < 50 && !aUp.WaitOne(0); i++)
+                {
+                    Thread.Sleep(100);
+                    a.Connect("127.0.0.1", port);
+                }
+                b.Connect("127.0.0.1", port);
+                for (int i = 0; i < 50 && server.ArrayConnUser.Count < 2; i++) Thread.Sleep(100);
+
+                // a has no receive handler yet: what it gets is dropped and it keeps receiving.
+                Assert.Equal(1, server.SendMsg(0, new byte[] { 1 }));
+                Thread.Sleep(200);
+                a.RecvBytes += bytes => aGot.Set();
+                Assert.Equal(1, server.SendMsg(0, new byte[] { 2 }));
+                Assert.True(aGot.WaitOne(5000));
+
+                // a leaves, and its receive thread leaves the server's list with it.
+                a.Disconnect();
+                Assert.True(left.WaitOne(5000));
+                Assert.Single(server.ArrayThd);
+                Assert.True(((Thread)server.ArrayThd[0]).IsAlive);
+                server.CloseSocket(0);
+                Assert.Empty(server.ArrayThd);
+            }
+            finally
+            {
+                a.Disconnect();
+                b.Disconnect();
+                server.Stop();
+            }
+
+            // A handler that closes its user while a block is handled ends the receive loop.
+            System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            using (System.Net.Sockets.TcpClient peer = new System.Net.Sockets.TcpClient("127.0.0.1", ((System.Net.IPEndPoint)listener.LocalEndpoint).Port))
+            {
+                SimSocket.AcceptUser user = new SimSocket.AcceptUser(listener.AcceptSocket());
+                user.RecvBytes += bytes => user.Close();
+                peer.GetStream().Write(new byte[] { 1 }, 0, 1);
+                user.AcceptConnect();
+                Assert.Null(user.mSocket);
+            }
+            listener.Stop();
+        }
+
+        [Fact]
+        public void LoggersWriteEveryQueuedEntryWhenDisposed()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), date = DateTime.Now.ToString("yyyy-MM-dd");
+            Simulator::WELVOBEX.Framework.Logger simulatorLogger = new Simulator::WELVOBEX.Framework.Logger { LogFolder = folder, LogTitle = "SIM" };
+            WELVOBEX.Framework.Logger driverLogger = new WELVOBEX.Framework.Logger { LogFolder = folder, LogTitle = "DRV", Name = "DRV" };
+            simulatorLogger.Start();
+            driverLogger.Start();
+            for (int i = 0; i < 200; i++)
+            {
+                simulatorLogger.INFO("entry " + i);
+                driverLogger.INFO("entry " + i);
+            }
+            simulatorLogger.Dispose();
+            driverLogger.Dispose();
+
+            // The simulator's logger joins its folder and file name with a backslash.
+            foreach (string file in new[] { folder + @"\SIM_" + date + ".txt", Path.Combine(folder, "DRV_" + date + ".LOG") })
+            {
+                int lines = 0;
+                for (int i = 0; i < 50 && lines < 200; i++)
+                {
+                    Thread.Sleep(100);
+                    using (StreamReader reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                        lines = reader.ReadToEnd().Split('\n').Count(l => l.Contains("entry"));
+                }
+                Assert.Equal(200, lines);
             }
         }
     }

@@ -427,14 +427,11 @@ namespace WELVOBEX.Framework
 					{
 						// On abort from Dispose, the finalizer or application exit, drains the
 						// rest of the queue and closes the file before the loop ends.
-						lock( mWaitingLog )
+						while(mWaitingLog.Count>0 )
 						{
-							while(mWaitingLog.Count>0 )
-							{
-								mLogData = mWaitingLog.Dequeue();
-								CheckDate(mLogData.Date);
-								TextWriter.Synchronized( mStream ).Write( mLogData.Log );							
-							}
+							mLogData = mWaitingLog.Dequeue();
+							CheckDate(mLogData.Date);
+							TextWriter.Synchronized( mStream ).Write( mLogData.Log );							
 						}
 						
 						TextWriter.Synchronized( mStream ).Flush();

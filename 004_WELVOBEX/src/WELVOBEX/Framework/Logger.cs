@@ -370,14 +370,11 @@ namespace WELVOBEX.Framework
                 {
                     try
                     {
-                        lock (this.LogQuene)
+                        while (this.LogQuene.Count > 0)
                         {
-                            while (this.LogQuene.Count > 0)
-                            {
-                                this.CurrentLog = this.LogQuene.Dequeue();
-                                this.setLogWriter(CurrentLog.Timestamp);
-                                TextWriter.Synchronized(this.LogWriter).Write(CurrentLog.Text);
-                            }
+                            this.CurrentLog = this.LogQuene.Dequeue();
+                            this.setLogWriter(CurrentLog.Timestamp);
+                            TextWriter.Synchronized(this.LogWriter).Write(CurrentLog.Text);
                         }
                         TextWriter.Synchronized(this.LogWriter).Flush();
                         TextWriter.Synchronized(this.LogWriter).Close();
