@@ -415,6 +415,9 @@ namespace WELVOBEX.Framework
 						CheckDate(mLogData.Date);
 					    
 						TextWriter.Synchronized( mStream ).Write( mLogData.Log );
+						// Cleared once written, so the drain below knows whether it still has to
+						// write it.
+						mLogData = null;
 						TextWriter.Synchronized( mStream ).Flush();
 					}
 					// The sleep is inside the try, so an abort between passes also drains the
@@ -426,7 +429,13 @@ namespace WELVOBEX.Framework
 					try
 					{
 						// On abort from Dispose, the finalizer or application exit, drains the
-						// rest of the queue and closes the file before the loop ends.
+						// rest of the queue and closes the file before the loop ends. An entry
+						// taken but not yet written goes first.
+						if( mLogData != null )
+						{
+							CheckDate(mLogData.Date);
+							TextWriter.Synchronized( mStream ).Write( mLogData.Log );
+						}
 						while(mWaitingLog.Count>0 )
 						{
 							mLogData = mWaitingLog.Dequeue();

@@ -360,6 +360,9 @@ namespace WELVOBEX.Framework
                         // a line queued just before midnight still goes into that day's file.
                         this.setLogWriter(CurrentLog.Timestamp);
                         TextWriter.Synchronized(this.LogWriter).Write(CurrentLog.Text);
+                        // Cleared once written, so the drain below knows whether it still has to
+                        // write it.
+                        CurrentLog = null;
                         TextWriter.Synchronized(this.LogWriter).Flush();
                     }
                     // The sleep is inside the try, so an abort between passes also drains the
@@ -370,6 +373,12 @@ namespace WELVOBEX.Framework
                 {
                     try
                     {
+                        // An entry taken but not yet written goes first.
+                        if (CurrentLog != null)
+                        {
+                            this.setLogWriter(CurrentLog.Timestamp);
+                            TextWriter.Synchronized(this.LogWriter).Write(CurrentLog.Text);
+                        }
                         while (this.LogQuene.Count > 0)
                         {
                             this.CurrentLog = this.LogQuene.Dequeue();
