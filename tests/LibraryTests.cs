@@ -196,6 +196,7 @@ namespace Tests
             MessageNode u1 = AddItem(header, "rdbU1", "1|300|5", "U1");
             Assert.Equal("1||5", u1.Value);
             Assert.Equal(3, u1.Length);
+            Assert.Equal("|1", AddItem(header, "rdbU1", "300|1", "U1").Value);
 
             MessageNode flags = AddItem(header, "rdbBool", "1|0|x|FALSE", "FLAGS");
             Assert.Equal("True|False|TRUE|FALSE", flags.Value);
@@ -205,6 +206,11 @@ namespace Tests
             Control<RadioButton>("rdbI2").Checked = true;
             Assert.Equal(MessageNode.ITEM_TYPE_INT2, text.ItemType);
             Assert.Equal(string.Empty, text.Value);
+
+            // With nothing selected, a type button changes nothing.
+            mForm.trvMessages.SelectedNode = null;
+            Control<RadioButton>("rdbI4").Checked = true;
+            Assert.Equal(MessageNode.ITEM_TYPE_INT2, text.ItemType);
         }
 
         [Fact]
@@ -241,6 +247,20 @@ namespace Tests
             Select(list.Nodes[4]);
             Call("mnuCutItem_Click");
             Assert.Equal(4, list.Length);
+            // A cut item pasted where it cannot go stays on the clipboard for the next paste.
+            Select(Root.Nodes[0]);
+            Call("mnuPasteChild_Click");
+            Select(list);
+            Call("mnuPasteChild_Click");
+            Assert.Equal("Copy of Copy of MDLN", ((MessageNode)list.Nodes[4]).ItemName);
+            Select(list.Nodes[4]);
+            Call("mnuCutItem_Click");
+
+            Select(list.Nodes[3]);
+            Call("mnuInsertItem_Click");
+            Assert.Equal(5, list.Length);
+            Select(list.Nodes[4]);
+            Call("mnuDeleteItem_Click");
             Select(list.Nodes[0]);
             Call("mnuGotoDown_Click");
             Assert.Equal("MDLN", ((MessageNode)list.Nodes[0]).ItemName);
@@ -270,12 +290,15 @@ namespace Tests
             Assert.Equal(2, transaction.Nodes.Count);
         }
 
-        [Fact]
-        public void ClosingAsksToSaveOnlyAnEditedLibrary()
+        [Theory]
+        [InlineData("btnChangeTransaction_Click")]
+        [InlineData("btnAddTransaction_Click")]
+        public void ClosingAsksToSaveOnlyAnEditedLibrary(string pHandler)
         {
             Select(Root.Nodes[0]);
+            Control<TextBox>("txtTransactionName").Text = "Changed";
             Control<TextBox>("txtTransactionDesc").Text = "Changed";
-            Call("btnChangeTransaction_Click");
+            Call(pHandler);
             Answering("Cancel", () => mForm.Close());
             Assert.Equal(new[] { "종료 확인" }, mAnswered);
             Assert.True(mForm.Visible);
