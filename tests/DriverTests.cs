@@ -268,6 +268,9 @@ namespace Tests
                 quiet.RecvBytes += bytes => quietGot.Set();
                 Assert.Equal(1, server.SendMsg(1, new byte[] { 4 }));
                 Assert.True(quietGot.WaitOne(5000));
+                // Its user leaves the server before Stop, which would abort a live receive thread.
+                quiet.Disconnect();
+                for (int i = 0; i < 50 && server.ArrayConnUser.Count > 1; i++) Thread.Sleep(100);
 
                 client.Disconnect();
                 closed.Set();

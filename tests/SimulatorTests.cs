@@ -14,6 +14,10 @@ using Simulator::WELVOBEX.Tools.BasisSECSSimulator.Processor;
 using Xunit;
 using SimSocket = Simulator::WELVOBEX.Framework.Socket;
 
+// The classes run one after another: run beside the socket and logger tests, the first window
+// sometimes failed to open its display under Mono.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     [Collection("Simulator")]
@@ -170,7 +174,12 @@ namespace Tests
             WELVOBEX.Framework.Logger driverLogger = new WELVOBEX.Framework.Logger { LogFolder = folder, LogTitle = "DRV", Name = "DRV" };
             simulatorLogger.Start();
             driverLogger.Start();
-            for (int i = 0; i < 200; i++)
+            string[] files = { folder + @"\SIM_" + date + ".txt", Path.Combine(folder, "DRV_" + date + ".LOG") };
+            // Both writers are running (the first entry is in each file) before the rest is queued.
+            simulatorLogger.INFO("entry 0");
+            driverLogger.INFO("entry 0");
+            foreach (string file in files) Assert.Equal(1, Entries(file, 1));
+            for (int i = 1; i < 200; i++)
             {
                 simulatorLogger.INFO("entry " + i);
                 driverLogger.INFO("entry " + i);
@@ -178,18 +187,23 @@ namespace Tests
             simulatorLogger.Dispose();
             driverLogger.Dispose();
 
-            // The simulator's logger joins its folder and file name with a backslash.
-            foreach (string file in new[] { folder + @"\SIM_" + date + ".txt", Path.Combine(folder, "DRV_" + date + ".LOG") })
+            foreach (string file in files) Assert.Equal(200, Entries(file, 200));
+        }
+
+        /// <summary>
+        /// Waits up to 5 s for the file to hold the given number of entries and returns how many it
+        /// holds. The simulator's logger joins its folder and file name with a backslash.
+        /// </summary>
+        private static int Entries(string pFile, int pCount)
+        {
+            int lines = 0;
+            for (int i = 0; i < 50 && lines < pCount; i++)
             {
-                int lines = 0;
-                for (int i = 0; i < 50 && lines < 200; i++)
-                {
-                    Thread.Sleep(100);
-                    using (StreamReader reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                        lines = reader.ReadToEnd().Split('\n').Count(l => l.Contains("entry"));
-                }
-                Assert.Equal(200, lines);
+                Thread.Sleep(100);
+                using (StreamReader reader = new StreamReader(new FileStream(pFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    lines = reader.ReadToEnd().Split('\n').Count(l => l.Contains("entry"));
             }
+            return lines;
         }
     }
 }
