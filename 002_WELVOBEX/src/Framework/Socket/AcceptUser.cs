@@ -17,7 +17,7 @@ namespace WELVOBEX.Framework.Socket
         public AcceptUser(System.Net.Sockets.Socket pSocket)
         {
             mSocket = pSocket;
-            // The static event keeps this instance alive until the application exits.
+            // The static event keeps this instance alive until Close.
             System.Windows.Forms.Application.ApplicationExit += new EventHandler(this.Application_ApplicationExit);
         }
 
@@ -32,6 +32,7 @@ namespace WELVOBEX.Framework.Socket
         /// </summary>
         public void Close()
         {
+            System.Windows.Forms.Application.ApplicationExit -= new EventHandler(this.Application_ApplicationExit);
             try
             {
                 if (mSocket != null)

@@ -30,8 +30,8 @@ namespace WELVOBEX.Framework.Socket
 
         public Client(int pRecvBufferSize)
         {
-            // The static ApplicationExit event keeps this instance alive for the life of the
-            // application; closing the socket here ends the receive thread's blocking Receive.
+            // The static ApplicationExit event keeps this instance alive until Disconnect; closing
+            // the socket at exit ends the receive thread's blocking Receive.
             System.Windows.Forms.Application.ApplicationExit += new EventHandler(this.Application_ApplicationExit);
             this.mRecvBufferSize = pRecvBufferSize;
         }
@@ -84,7 +84,9 @@ namespace WELVOBEX.Framework.Socket
                         break;
                     }
                 }
-                catch (System.Net.Sockets.SocketException ex)
+                // A socket that Disconnect closed or cleared on another thread ends the loop the
+                // same way a socket error does.
+                catch (System.Exception ex)
                 {
                     if (mSocket != null)
                     {
@@ -111,6 +113,12 @@ namespace WELVOBEX.Framework.Socket
         public void Connect(string pRemoteIP, int pRemotePort)
         {
             mStop = false;
+            // An open socket is closed, and its receive thread has ended, before the new one is
+            // made; Disconnect also dropped the exit handler, which the new connection takes again.
+            Disconnect();
+            if (mThd != null)
+                mThd.Join();
+            System.Windows.Forms.Application.ApplicationExit += new EventHandler(this.Application_ApplicationExit);
             try
             {
                 mSocket = null;
@@ -171,6 +179,7 @@ namespace WELVOBEX.Framework.Socket
 
         public void Disconnect()
         {
+            System.Windows.Forms.Application.ApplicationExit -= new EventHandler(this.Application_ApplicationExit);
             try
             {
                 // With mSocket null this throws NullReferenceException, caught below, so

@@ -56,6 +56,9 @@ namespace WELVOBEX.Framework.Socket
         public void Start(String A_strIP, int A_intPort)
         {
             mStop = false;
+            // Stop drops the exit handler, so a restarted server takes it again, once.
+            System.Windows.Forms.Application.ApplicationExit -= new EventHandler(this.Application_ApplicationExit);
+            System.Windows.Forms.Application.ApplicationExit += new EventHandler(this.Application_ApplicationExit);
             try
             {
                 mIsListen = true;
@@ -83,8 +86,10 @@ namespace WELVOBEX.Framework.Socket
             try
             {
                 // Set before closing anything so the catch blocks hit during teardown skip the
-                // Error event.
+                // Error event. A stopped server no longer needs the exit handler, which would
+                // otherwise keep it from being collected.
                 mStop = true;
+                System.Windows.Forms.Application.ApplicationExit -= new EventHandler(this.Application_ApplicationExit);
                 mIsListen = false;
 
                 if (ArrayConnUser != null)

@@ -609,7 +609,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 					try 
 					{
 						// Convert To Boolean
-						if (mArr[i].ToUpper() != "YES" && mArr[i].ToUpper() != "FALSE")
+						if (mArr[i].ToUpper() != "TRUE" && mArr[i].ToUpper() != "FALSE")
 							mArr[i]= Convert.ToBoolean(Int64.Parse(mArr[i])).ToString();
 					}
 					catch (Exception)

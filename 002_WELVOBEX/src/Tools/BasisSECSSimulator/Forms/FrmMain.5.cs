@@ -11,6 +11,10 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
     public partial class FrmMain : Form
     {
         #region [Logic]
+        // One font of each style serves every transaction node, however often the tree is redrawn.
+        private static readonly Font mBoldNodeFont = new Font("Microsoft Sans Serif", 9, FontStyle.Bold);
+        private static readonly Font mRegularNodeFont = new Font("Microsoft Sans Serif", 9, FontStyle.Regular);
+
         /// <summary>
         /// Update TreeView by Host or Agent direction
         /// </summary>
@@ -28,16 +32,16 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
                     if (FrmOpenParameters.Info.Position == FrmOpenParameters.Config.ePosition.EQP)
                     {
                         if (tNode.Direction != MessageNode.DIR_EQ_TO_HOST)
-                            tNode.NodeFont = new Font("Microsoft Sans Serif", 9, FontStyle.Bold);
+                            tNode.NodeFont = mBoldNodeFont;
                         else
-                            tNode.NodeFont = new Font("Microsoft Sans Serif", 9, FontStyle.Regular);
+                            tNode.NodeFont = mRegularNodeFont;
                     }
                     else
                     {
                         if (tNode.Direction != MessageNode.DIR_HOST_TO_EQ)
-                            tNode.NodeFont = new Font("Microsoft Sans Serif", 9, FontStyle.Bold);
+                            tNode.NodeFont = mBoldNodeFont;
                         else
-                            tNode.NodeFont = new Font("Microsoft Sans Serif", 9, FontStyle.Regular);
+                            tNode.NodeFont = mRegularNodeFont;
                     }
 
 
