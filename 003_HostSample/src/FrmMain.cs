@@ -249,6 +249,9 @@ namespace Host_Sample
                         // System.Timers.Timer takes milliseconds. The text must parse as an Int32
                         // above zero, or Convert or the timer throws, and auto-send stays off.
                         mTmrAutoSend = new System.Timers.Timer(Convert.ToInt32(txtInterval.Text));
+                        // Elapsed runs on the window's thread, one at a time with the S2F1 button,
+                        // as both fill and send the same S2F1 object.
+                        mTmrAutoSend.SynchronizingObject = this;
                         mTmrAutoSend.Elapsed += new System.Timers.ElapsedEventHandler(mTmrAutoSend_Elapsed);
                     }
                     else
@@ -283,7 +286,7 @@ namespace Host_Sample
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread. Stopping the timer around the send keeps ticks from
+        /// Runs on the window's thread. Stopping the timer around the send keeps ticks from
         /// overlapping, so each send starts one interval after the previous one finished. The
         /// sender and args are null, which btnS2F1_Click never reads. The timer starts again only
         /// while auto-send is on, so a Stop clicked during a send holds.
