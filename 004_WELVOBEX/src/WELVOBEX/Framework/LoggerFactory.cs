@@ -46,11 +46,13 @@ namespace WELVOBEX.Framework
                 using (StreamReader sr = new StreamReader(pFileName))
                 {
                     LoggerFactory tempStru;
+                    // A file that does not match the schema is reported to the caller, as a missing
+                    // file is, rather than leaving the factory empty.
                     try
                     {
                         tempStru = (LoggerFactory)xmlProvider.Deserialize(sr);
                     }
-                    catch (Exception) { return; }
+                    catch (Exception) { throw; }
 
                     // Loggers are copied out of a second, deserialized factory instance, because
                     // XmlSerializer cannot populate this instance directly.

@@ -867,6 +867,8 @@ namespace WELVOBEX.Framework.BasisSECSDriver
         /// <param name="pBuffer">수신된 byte 배열 메시지</param>
         private void HandleRecvBytes(byte[] pBuffer)
         {
+            // The T8 handler clears the same buffer on a timer thread, so both hold its lock.
+            lock (this.m_lRecvWaitBuffer)
             try
             {
                 this.m_tmT8.Stop();
@@ -1511,18 +1513,21 @@ namespace WELVOBEX.Framework.BasisSECSDriver
         {
             this.m_tmT8.Stop();
 
-            if (this.Config.SECS1Logger != null)
+            lock (this.m_lRecvWaitBuffer)
             {
-                if (this.Config.SECS1Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
+                if (this.Config.SECS1Logger != null)
                 {
-                    if (this.m_lRecvWaitBuffer.Count > 0)
+                    if (this.Config.SECS1Logger.LogApplyMode != SECSLogger.eLogApplyMode.None)
                     {
-                        this.Config.SECS1Logger.INFO(String.Format("[T8 Timeout Data]{0}", hexToString(this.m_lRecvWaitBuffer)));
+                        if (this.m_lRecvWaitBuffer.Count > 0)
+                        {
+                            this.Config.SECS1Logger.INFO(String.Format("[T8 Timeout Data]{0}", hexToString(this.m_lRecvWaitBuffer)));
+                        }
                     }
                 }
-            }
 
-            this.m_lRecvWaitBuffer.Clear();
+                this.m_lRecvWaitBuffer.Clear();
+            }
 
             if (this.OnT8Timeout != null)
             {

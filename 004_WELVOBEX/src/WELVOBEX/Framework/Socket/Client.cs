@@ -121,6 +121,12 @@ namespace WELVOBEX.Framework.Socket
             // The flag is reset to false on every connect, and nothing in this class sets it to
             // true, so send errors always reach Error.
             flagNeedErrorHandler = false;
+            // An open socket is closed, and its receive thread has ended, before the new one is
+            // made; Disconnect also dropped the exit handler, which the new connection takes again.
+            Disconnect();
+            if (threadListen != null)
+                threadListen.Join();
+            System.Windows.Forms.Application.ApplicationExit += new System.EventHandler(OnApplicationExit);
             // 클라이언트 소켓을 커넥션
             try
             {
@@ -186,6 +192,7 @@ namespace WELVOBEX.Framework.Socket
         //  Client Stop
         public void Disconnect()
         {
+            System.Windows.Forms.Application.ApplicationExit -= new System.EventHandler(OnApplicationExit);
             try
             {
                 // If Connect was never called or failed, mSocket is null; the resulting

@@ -84,8 +84,8 @@ namespace WELVOBEX.Framework.Socket
 
         /// <summary>
         /// The finalizer runs on the finalizer thread, where Stop aborts threads and closes
-        /// sockets. The ApplicationExit hook keeps this instance reachable, so this may not run
-        /// before exit.
+        /// sockets. The ApplicationExit hook keeps this instance reachable until Stop, so this may
+        /// not run before then.
         /// </summary>
         ~Server()
         {
@@ -101,6 +101,9 @@ namespace WELVOBEX.Framework.Socket
         public void Start(string A_strIP, int A_intPort)
         {
             flagNeedErrorHandler = false;
+            // Stop drops the exit handler, so a restarted server takes it again, once.
+            System.Windows.Forms.Application.ApplicationExit -= new System.EventHandler(OnApplicationExit);
+            System.Windows.Forms.Application.ApplicationExit += new System.EventHandler(OnApplicationExit);
 
             try
             {
@@ -127,6 +130,7 @@ namespace WELVOBEX.Framework.Socket
             {
                 // 리스너로 들어오는 요청을 받아들인 Thread를 다 죽이고 리스너로 들어오는 요청을 막아버림!
                 flagNeedErrorHandler = true;
+                System.Windows.Forms.Application.ApplicationExit -= new System.EventHandler(OnApplicationExit);
 
                 flagListening = false;
 

@@ -13,8 +13,8 @@ namespace WELVOBEX.Framework.Socket
 
         public AcceptUser(System.Net.Sockets.Socket pSocket)
         {
-            // The handler is never removed, so the application keeps this instance alive until
-            // exit; at exit Close runs even if the read loop is still blocked.
+            // The handler is removed by Close, so until then the application keeps this instance
+            // alive; at exit Close runs even if the read loop is still blocked.
             Application.ApplicationExit += new EventHandler(this.mAppExit);
             this.mSocket = pSocket;
         }
@@ -31,6 +31,7 @@ namespace WELVOBEX.Framework.Socket
         /// </summary>
         public void Close()
         {
+            Application.ApplicationExit -= new EventHandler(this.mAppExit);
             try
             {
                 if (this.mSocket != null)
