@@ -275,12 +275,7 @@ namespace Host_Sample
 
                 if (mTmrAutoSend != null)
                 {
-                    // The lock keeps a send that has just read "Stop" from starting the timer
-                    // again after this Stop.
-                    lock (mTmrAutoSend)
-                    {
-                        mTmrAutoSend.Stop();
-                    }
+                    mTmrAutoSend.Stop();
                 }
             }
         }
@@ -289,18 +284,15 @@ namespace Host_Sample
         /// Runs on the window's thread. Stopping the timer around the send keeps ticks from
         /// overlapping, so each send starts one interval after the previous one finished. The
         /// sender and args are null, which btnS2F1_Click never reads. The timer starts again only
-        /// while auto-send is on, so a Stop clicked during a send holds.
+        /// while auto-send is on, so a tick already queued when Stop is clicked does not restart it.
         /// </summary>
         void mTmrAutoSend_Elapsed(object sender, ElapsedEventArgs e)
         {
             mTmrAutoSend.Stop();
             btnS2F1_Click(null, null);
-            lock (mTmrAutoSend)
+            if (btnAutoSend.Text == "Stop")
             {
-                if (btnAutoSend.Text == "Stop")
-                {
-                    mTmrAutoSend.Start();
-                }
+                mTmrAutoSend.Start();
             }
         }
         #endregion
