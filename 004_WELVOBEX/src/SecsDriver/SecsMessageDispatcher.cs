@@ -8,7 +8,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Xml;
 
 namespace SecsDriver
@@ -49,7 +48,6 @@ namespace SecsDriver
 
         public event WELVOBEX.Framework.BasisSECSDriver.ErrorEventHandler ErrorOccurred;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal SecsMessageDispatcher(object owner, Config config)
         {
             messageTable = new Hashtable();
@@ -59,13 +57,11 @@ namespace SecsDriver
             itemDecoder = decoder;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         ~SecsMessageDispatcher()
         {
             Dispose();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
             if (messageTable != null)
@@ -78,20 +74,17 @@ namespace SecsDriver
 
         internal ushort DeviceID
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 ushort result = deviceId;
                 return result;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 deviceId = value;
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void HandleDataMessage(byte[] data)
         {
             try
@@ -259,7 +252,6 @@ namespace SecsDriver
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RaiseUnrecognized(byte stream, byte function, ushort sourceDeviceId, byte[] data, SECSMessage.eMessageType messageType, UnrecognizedEventHandler handler)
         {
             using (SECSMessage message = new SECSMessage())
@@ -285,7 +277,6 @@ namespace SecsDriver
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RaiseInvalidMessage(byte stream, byte function, ushort sourceDeviceId, byte[] data, InvalidMessageEventHandler handler)
         {
             using (SECSMessage message = new SECSMessage())
@@ -310,7 +301,6 @@ namespace SecsDriver
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private SECSMessage MatchReceivedMessage(byte[] data, byte stream, byte function, bool replyExpected)
         {
             SECSMessage result = null;
@@ -383,7 +373,6 @@ namespace SecsDriver
             return result;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal SECSMessage FindReplyMessage(Header header)
         {
             SECSMessage result = null;
@@ -430,7 +419,6 @@ namespace SecsDriver
             return result;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoadDataItems(ref DataItem parent, XmlNode node)
         {
             int length = 0;
@@ -478,7 +466,6 @@ namespace SecsDriver
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool LoadMessages(string path)
         {
             if (!File.Exists(path))
@@ -564,7 +551,6 @@ namespace SecsDriver
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void DispatchMessage(byte[] data)
         {
             // Byte 9 selects the kind of frame. Only type 0 is a data message that gets decoded

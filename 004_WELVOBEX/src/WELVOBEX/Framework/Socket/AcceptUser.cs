@@ -1,4 +1,4 @@
-using System; using System.Diagnostics; using System.Runtime.CompilerServices; using System.Net.Sockets; using System.Text; using System.Threading; using System.IO; using System.Reflection; using System.Runtime.InteropServices; using System.Collections; using System.Collections.Generic; using System.Net; using System.Windows.Forms;
+using System; using System.Diagnostics; using System.Net.Sockets; using System.Text; using System.Threading; using System.IO; using System.Reflection; using System.Runtime.InteropServices; using System.Collections; using System.Collections.Generic; using System.Net; using System.Windows.Forms;
 
 namespace WELVOBEX.Framework.Socket
 {
@@ -144,7 +144,6 @@ namespace WELVOBEX.Framework.Socket
             // Each accessor swaps in a combined delegate with CompareExchange and retries until no
             // other thread changed the field in between, so concurrent subscribes and unsubscribes
             // are not lost.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
                 RecvByte recvByte = this.mRecvBytes;
@@ -157,7 +156,6 @@ namespace WELVOBEX.Framework.Socket
                 }
                 while (recvByte != recvByte2);
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
                 RecvByte recvByte = this.mRecvBytes;
@@ -174,7 +172,6 @@ namespace WELVOBEX.Framework.Socket
 
         public event DisConnectedSocket DisConnectedSocket
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
                 DisConnectedSocket connectedSocket = this.mDisConnectedSocket;
@@ -187,7 +184,6 @@ namespace WELVOBEX.Framework.Socket
                 }
                 while (connectedSocket != connectedSocket2);
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
                 DisConnectedSocket connectedSocket = this.mDisConnectedSocket;

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace WELVOBEX.Framework.BasisSECSDriver.Exceptions
@@ -10,7 +9,6 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Exceptions
     /// </summary>
     public class InvalidException : Exception
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public InvalidException()
         {
         }

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using AppResources;
 
@@ -35,7 +34,6 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
         /// Builds the 14 header bytes: message length (4), device id (2), stream with the wait bit
         /// (1), function (1), PType and SType (2) and system bytes (4), in HSMS's big-endian order.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Header(string pMsgName, byte pStream, byte pFunction, bool pIsWait)
         {
             msgName = pMsgName;
@@ -49,7 +47,6 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
             SetMessageLength(0);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         ~Header()
         {
             // Dispose only drops references, so running it from the finalizer touches no other
@@ -57,7 +54,6 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
             Dispose();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
             data = null;
@@ -66,7 +62,6 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
             description = null;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Header Clone()
         {
             // Name, stream, function and wait flag go through the constructor, which also sets the
@@ -86,7 +81,6 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
             return o;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void SetMessageLength(uint value)
         {
             // The value written is the raw header array length plus the given value minus the four
@@ -100,12 +94,10 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
         internal ushort DeviceID
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return deviceId;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 deviceId = value;
@@ -119,7 +111,6 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
         public uint SystemByte
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 // The bytes are reversed in place to read them and reversed again below, so the
@@ -129,7 +120,6 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                 if (reverseByteOrder) Array.Reverse(data, 10, 4);
                 return o;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // Bytes 10 to 13 hold the system bytes, so data must be at least 14 long or this
@@ -141,12 +131,10 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
         public bool AutoReply
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return autoReply;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 autoReply = value;
@@ -155,12 +143,10 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
         public string Description
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return description;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 description = value;
@@ -169,12 +155,10 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
         public string Direction
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return direction;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 direction = value;
@@ -183,12 +167,10 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
         public string MsgName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return msgName;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 msgName = value;
@@ -197,7 +179,6 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
         public byte Stream
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return stream;
@@ -206,7 +187,6 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
         public byte Function
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return function;
@@ -215,43 +195,36 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
         public bool IsWait
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return isWait;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 isWait = value;
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal byte[] GetData()
         {
             return data;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void SetData(byte[] value)
         {
             data = value;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal DateTime GetTimestamp()
         {
             return timestamp;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void SetTimestamp(DateTime value)
         {
             timestamp = value;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal string FormatReport()
         {
             var o = ProtocolStrings.GetString(1014);
