@@ -20,13 +20,13 @@ namespace SecsDriver
         private Config config;
         private ushort deviceId;
 
-        internal event ByteSinks.SystemBytesSink PrimaryDataReceived;
+        internal event ByteSinks.SystemBytesSink SelectRequestReceived;
 
-        internal event ByteHandlers.SystemBytesHandler SecondaryDataReceived;
+        internal event ByteHandlers.SystemBytesHandler SelectResponseReceived;
 
-        internal event SystemBytesCallbacks.SystemBytesCallback TertiaryDataReceived;
+        internal event SystemBytesCallbacks.SystemBytesCallback LinkTestRequestReceived;
 
-        internal event ByteActions.SystemBytesAction ProcessDataReceived;
+        internal event ByteActions.SystemBytesAction LinkTestResponseReceived;
 
         public event UnrecognizedEventHandler UnrecognizedDevice;
 
@@ -44,7 +44,7 @@ namespace SecsDriver
 
         public event StateChangeEventHandler StateChanged;
 
-        public event StateChangeEventHandler ControlStateChanged;
+        public event StateChangeEventHandler SeparateRequestReceived;
 
         public event WELVOBEX.Framework.BasisSECSDriver.ErrorEventHandler ErrorOccurred;
 
@@ -53,8 +53,7 @@ namespace SecsDriver
             messageTable = new Hashtable();
             this.owner = owner;
             this.config = config;
-            SecsDecoding.ItemDecoder decoder = new SecsDecoding.ItemDecoder(config);
-            itemDecoder = decoder;
+            itemDecoder = new SecsDecoding.ItemDecoder(config);
         }
 
         ~SecsMessageDispatcher()
@@ -76,8 +75,7 @@ namespace SecsDriver
         {
             get
             {
-                ushort result = deviceId;
-                return result;
+                return deviceId;
             }
             set
             {
@@ -561,27 +559,27 @@ namespace SecsDriver
                     HandleDataMessage(data);
                     break;
                 case 1:
-                    if (PrimaryDataReceived != null)
+                    if (SelectRequestReceived != null)
                     {
-                        PrimaryDataReceived(data);
+                        SelectRequestReceived(data);
                     }
                     break;
                 case 2:
-                    if (SecondaryDataReceived != null)
+                    if (SelectResponseReceived != null)
                     {
-                        SecondaryDataReceived(data);
+                        SelectResponseReceived(data);
                     }
                     break;
                 case 5:
-                    if (TertiaryDataReceived != null)
+                    if (LinkTestRequestReceived != null)
                     {
-                        TertiaryDataReceived(data);
+                        LinkTestRequestReceived(data);
                     }
                     break;
                 case 6:
-                    if (ProcessDataReceived != null)
+                    if (LinkTestResponseReceived != null)
                     {
-                        ProcessDataReceived(data);
+                        LinkTestResponseReceived(data);
                     }
                     break;
                 case 8:
@@ -591,9 +589,9 @@ namespace SecsDriver
                     }
                     break;
                 case 9:
-                    if (ControlStateChanged != null)
+                    if (SeparateRequestReceived != null)
                     {
-                        ControlStateChanged(owner);
+                        SeparateRequestReceived(owner);
                     }
                     break;
                 case 3:

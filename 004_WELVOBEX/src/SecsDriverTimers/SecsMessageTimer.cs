@@ -28,9 +28,9 @@ namespace SecsDriverTimers
         /// The argument is the interval in milliseconds; a zero or negative value makes the base
         /// setter throw.
         /// </summary>
-        internal SecsMessageTimer(int o)
+        internal SecsMessageTimer(int interval)
         {
-            this.Interval = o;
+            this.Interval = interval;
         }
 
         internal WELVOBEX.Framework.BasisSECSDriver.Data.SECSMessage GetMessage()
@@ -38,9 +38,9 @@ namespace SecsDriverTimers
             return this.message;
         }
 
-        internal void SetMessage(WELVOBEX.Framework.BasisSECSDriver.Data.SECSMessage o)
+        internal void SetMessage(WELVOBEX.Framework.BasisSECSDriver.Data.SECSMessage message)
         {
-            this.message = o;
+            this.message = message;
         }
 
         internal object GetTag()
@@ -48,9 +48,9 @@ namespace SecsDriverTimers
             return this.tag;
         }
 
-        internal void SetTag(object o)
+        internal void SetTag(object tag)
         {
-            this.tag = o;
+            this.tag = tag;
         }
 
     }

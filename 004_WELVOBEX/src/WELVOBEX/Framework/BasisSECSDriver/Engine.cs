@@ -354,18 +354,18 @@ namespace WELVOBEX.Framework.BasisSECSDriver
 
                 this.m_oSecsDriver = null;
                 this.m_oSecsDriver = new SecsDriver.SecsMessageDispatcher(pCustomerSecsDriver, this.Config);
-                this.m_oSecsDriver.TertiaryDataReceived += new SystemBytesCallbacks.SystemBytesCallback(HandleLinkTestRequest);
-                this.m_oSecsDriver.ProcessDataReceived += new ByteActions.SystemBytesAction(HandleLinkTestResponse);
+                this.m_oSecsDriver.LinkTestRequestReceived += new SystemBytesCallbacks.SystemBytesCallback(HandleLinkTestRequest);
+                this.m_oSecsDriver.LinkTestResponseReceived += new ByteActions.SystemBytesAction(HandleLinkTestResponse);
                 this.m_oSecsDriver.PrimaryMessageReceived += new MessageEventHandler(HandlePrimaryMessage);
                 this.m_oSecsDriver.S9FxReceived += new RecivedS9FxEventHandler(HandleS9Fx);
-                this.m_oSecsDriver.PrimaryDataReceived += new ByteSinks.SystemBytesSink(HandleSelectRequest);
-                this.m_oSecsDriver.SecondaryDataReceived += new ByteHandlers.SystemBytesHandler(HandleSelectResponse);
+                this.m_oSecsDriver.SelectRequestReceived += new ByteSinks.SystemBytesSink(HandleSelectRequest);
+                this.m_oSecsDriver.SelectResponseReceived += new ByteHandlers.SystemBytesHandler(HandleSelectResponse);
                 this.m_oSecsDriver.UnrecognizedDevice += new UnrecognizedEventHandler(HandleUnrecognizedDevice);
                 this.m_oSecsDriver.UnrecognizedStream += new UnrecognizedEventHandler(HandleUnrecognizedStream);
                 this.m_oSecsDriver.UnrecognizedFunction += new UnrecognizedEventHandler(HandleUnrecognizedFunction);
                 this.m_oSecsDriver.InvalidMessage += new InvalidMessageEventHandler(HandleInvalidMessage);
                 this.m_oSecsDriver.DeviceID = this.Config.DeviceID;
-                this.m_oSecsDriver.ControlStateChanged += new StateChangeEventHandler(HandleSeparateRequest);
+                this.m_oSecsDriver.SeparateRequestReceived += new StateChangeEventHandler(HandleSeparateRequest);
                 this.m_oSecsDriver.SecondaryMessageReceived += new MessageEventHandler(HandleSecondaryMessage);
                 this.m_oSecsDriver.ErrorOccurred += new ErrorEventHandler(HandleDriverError);
 

@@ -66,29 +66,24 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
         {
             // Name, stream, function and wait flag go through the constructor, which also sets the
             // byte order; the device id is copied below, auto reply and timestamp are not.
-            var o =
-                new Header((string)
-                    msgName.Clone(),
-                    stream,
-                    function, isWait
-                    );
-            o.Description = Description;
-            o.Direction = Direction;
-            o.deviceId = deviceId;
+            var clone = new Header((string)msgName.Clone(), stream, function, isWait);
+            clone.Description = Description;
+            clone.Direction = Direction;
+            clone.deviceId = deviceId;
             // The raw bytes are copied so changes to the clone do not reach this header; a null
             // name or data throws here.
-            o.SetData((byte[])GetData().Clone());
-            return o;
+            clone.SetData((byte[])GetData().Clone());
+            return clone;
         }
 
         internal void SetMessageLength(uint value)
         {
             // The value written is the raw header array length plus the given value minus the four
             // length bytes themselves, e.g. a 14-byte array and 20 more bytes give 30.
-            var o = Convert.ToUInt32(data.Length + value - 4);
+            var length = Convert.ToUInt32(data.Length + value - 4);
             // BitConverter writes in machine byte order, so the reverse below is what produces the
             // other byte order when reverseByteOrder is set.
-            BitConverter.GetBytes(o).CopyTo(data, 0);
+            BitConverter.GetBytes(length).CopyTo(data, 0);
             if (reverseByteOrder) Array.Reverse(data, 0, 4);
         }
 
@@ -116,9 +111,9 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
                 // The bytes are reversed in place to read them and reversed again below, so the
                 // array ends unchanged, though it is not guarded against concurrent readers.
                 if (reverseByteOrder) Array.Reverse(data, 10, 4);
-                var o = BitConverter.ToUInt32(data, 10);
+                var systemByte = BitConverter.ToUInt32(data, 10);
                 if (reverseByteOrder) Array.Reverse(data, 10, 4);
-                return o;
+                return systemByte;
             }
             set
             {
@@ -227,9 +222,8 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
 
         internal string FormatReport()
         {
-            var o = ProtocolStrings.GetString(1014);
             return string.Format(
-                o,
+                ProtocolStrings.GetString(1014),
                 MsgName,
                 Description,
                 DeviceID,
