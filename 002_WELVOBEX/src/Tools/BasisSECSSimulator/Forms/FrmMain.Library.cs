@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 
-using System.Runtime.CompilerServices;
 using System.IO;
 using System.Xml;
 using System.Text; 
@@ -16,7 +15,6 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 	public partial class FrmMain : System.Windows.Forms.Form
 	{
 		#region Private Method
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void EnabledEditMenu(TreeNode pSelectNode)
 		{
 			// Every menu item is first reset to a baseline, and the branches below only turn items
@@ -53,7 +51,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 				ctmMenuInsertItem.Enabled = true;
 
 				// List Node
-				if (((MessageNode)pSelectNode).ItemType == "fDataItem")
+				if (((MessageNode)pSelectNode).ItemType == MessageNode.ITEM_TYPE_LIST)
 				{
 					// Cut Node
 					if ((mCutClipboard != null && mCutClipboard.Type == MessageNode.eType.eDataItem) || 
@@ -204,7 +202,6 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 		}
 
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void LoadLibrary(bool pIsDefault)
 		{
 			String mFileName = String.Empty;
@@ -378,7 +375,6 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 		}
 
 		
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void LoadDataItem(ref MessageNode pParent,XmlNode pNode)
 		{
 			//DataItem Node
@@ -404,11 +400,11 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 
 				if (xnItem.Name.Equals("List"))
 				{
-					mItem.ItemType = "fDataItem";
+					mItem.ItemType = MessageNode.ITEM_TYPE_LIST;
 				}
 				else if (xnItem.Name .Equals("Binary"))
 				{
-					mItem.ItemType = "B";
+					mItem.ItemType = MessageNode.ITEM_TYPE_BINARY;
 					if (mItem.Fixed ==true)
 						mItem.Value = xnItem.InnerText;
 					else
@@ -416,7 +412,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 				}
 				else if (xnItem.Name .Equals("Boolean"))
 				{
-					mItem.ItemType = "Boolean";
+					mItem.ItemType = MessageNode.ITEM_TYPE_BOOLEAN;
 					if (mItem.Fixed ==true)
 						mItem.Value = xnItem.InnerText; 
 					else
@@ -424,7 +420,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 				}
 				else if (xnItem.Name .Equals("ASCII"))
 				{
-					mItem.ItemType = "A";
+					mItem.ItemType = MessageNode.ITEM_TYPE_ASCII;
 					if (mItem.Fixed ==true)
 						mItem.Value = xnItem.InnerText.PadRight(mItem.Length); 
 					else
@@ -432,7 +428,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 				}
 				else if (xnItem.Name .Equals("String"))
 				{
-					mItem.ItemType = "A";
+					mItem.ItemType = MessageNode.ITEM_TYPE_ASCII;
 					if (mItem.Fixed ==true)
 						mItem.Value = xnItem.InnerText.PadRight(mItem.Length); 
 					else
@@ -466,12 +462,11 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ModifyDataItem(ref MessageNode pNode,string pItemType,string pItemName,string pValue)
 		{
 			// A list that still has children cannot be changed to a scalar type, because its
 			// children would then sit under a non-list item.
-			if (pNode.ItemType=="fDataItem" && pItemType !="fDataItem" && pNode.Nodes .Count>0)
+			if (pNode.ItemType==MessageNode.ITEM_TYPE_LIST && pItemType !=MessageNode.ITEM_TYPE_LIST && pNode.Nodes .Count>0)
 				return;
 
 			trvMessages.BeginUpdate();
@@ -484,14 +479,14 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 			pNode.ImageKey = "DataItem";
 			pNode.SelectedImageKey = pNode.ImageKey;
 
-			if (pItemType=="fDataItem")
+			if (pItemType==MessageNode.ITEM_TYPE_LIST)
 			{
 				pNode.Length=pNode.Nodes.Count;
 				pNode.Value = string.Empty;
 				pNode.ImageKey ="List";
 				pNode.SelectedImageKey = pNode.ImageKey;
 			}
-			else if (pItemType=="A")
+			else if (pItemType==MessageNode.ITEM_TYPE_ASCII)
 			{
 				pNode.Value =pValue;
 				// Length is the byte count in the system ANSI code page, not the character count.
@@ -499,7 +494,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 
 				Console.WriteLine(pNode.Length);
 			}
-			else if (pItemType !="Boolean")
+			else if (pItemType !=MessageNode.ITEM_TYPE_BOOLEAN)
 			{
 				string mValueText = string.Empty; 
 				// Each "|"-separated entry is parsed against the range of the chosen type, and an
@@ -512,14 +507,14 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 					{
 												
 						// Check Item Type Conver Data Char
-						if (pItemType=="B" || pItemType == "U1")
+						if (pItemType==MessageNode.ITEM_TYPE_BINARY || pItemType == MessageNode.ITEM_TYPE_UINT1)
 						{
 							// Check Char is Number
 							if (Byte.Parse(mArr[i]) == Byte.Parse(mArr[i].ToString()))
 							{
 							}
 						}
-						else if (pItemType=="U2")
+						else if (pItemType==MessageNode.ITEM_TYPE_UINT2)
 						{
 							// Check Char is Number
 							if (UInt16.Parse(mArr[i]) == UInt16.Parse(mArr[i].ToString()))
@@ -527,7 +522,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 							
 							}
 						}
-						else if (pItemType=="U4")
+						else if (pItemType==MessageNode.ITEM_TYPE_UINT4)
 						{
 							// Check Char is Number
 							if (UInt32.Parse(mArr[i]) == UInt32.Parse(mArr[i].ToString()))
@@ -535,7 +530,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 							
 							}
 						}
-						else if (pItemType=="U8")
+						else if (pItemType==MessageNode.ITEM_TYPE_UINT8)
 						{
 							// Check Char is Number
 							if (UInt64.Parse(mArr[i]) == UInt64.Parse(mArr[i].ToString()))
@@ -543,7 +538,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 							
 							}
 						}
-						else if (pItemType=="I1")
+						else if (pItemType==MessageNode.ITEM_TYPE_INT1)
 						{
 							// Check Char is Number
 							if (SByte.Parse(mArr[i]) == SByte.Parse(mArr[i].ToString()))
@@ -551,7 +546,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 							
 							}
 						}
-						else if (pItemType=="I2")
+						else if (pItemType==MessageNode.ITEM_TYPE_INT2)
 						{
 							// Check Char is Number
 							if (Int16.Parse(mArr[i]) == Int16.Parse(mArr[i].ToString()))
@@ -559,7 +554,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 								
 							}
 						}
-						else if (pItemType=="I4")
+						else if (pItemType==MessageNode.ITEM_TYPE_INT4)
 						{
 							// Check Char is Number
 							if (Int32.Parse(mArr[i]) == Int32.Parse(mArr[i].ToString()))
@@ -567,7 +562,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 								
 							}
 						}
-						else if (pItemType=="I8")
+						else if (pItemType==MessageNode.ITEM_TYPE_INT8)
 						{
 							// Check Char is Number
 							if (Int64.Parse(mArr[i]) == Int64.Parse(mArr[i].ToString()))
@@ -575,7 +570,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 								
 							}
 						}
-						else if (pItemType=="Float")
+						else if (pItemType==MessageNode.ITEM_TYPE_FLOAT4)
 						{
 							// Check Char is Number
 							if (Single.Parse(mArr[i]) == Single.Parse(mArr[i].ToString()))
@@ -583,7 +578,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 								
 							}
 						}
-						else if (pItemType=="D")
+						else if (pItemType==MessageNode.ITEM_TYPE_FLOAT8)
 						{
 							// Check Char is Number
 							Double.Parse(mArr[i]);
@@ -627,7 +622,6 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Forms
 		}
 
 		
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool Save(string pFileName)
 		{
 			XmlDocument mTreeLibrary = new XmlDocument();
