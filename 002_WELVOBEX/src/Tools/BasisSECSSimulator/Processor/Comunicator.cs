@@ -148,14 +148,14 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
 
         private static byte[] Frame(ushort pSessionId, byte pByte2, byte pByte3, byte pSType, uint pSystemBytes, byte[] pBody)
         {
-            byte[] o = new byte[14 + pBody.Length];
+            byte[] frame = new byte[14 + pBody.Length];
             int length = 10 + pBody.Length;
-            o[0] = (byte)(length >> 24); o[1] = (byte)(length >> 16); o[2] = (byte)(length >> 8); o[3] = (byte)length;
-            o[4] = (byte)(pSessionId >> 8); o[5] = (byte)pSessionId;
-            o[6] = pByte2; o[7] = pByte3; o[9] = pSType;
-            o[10] = (byte)(pSystemBytes >> 24); o[11] = (byte)(pSystemBytes >> 16); o[12] = (byte)(pSystemBytes >> 8); o[13] = (byte)pSystemBytes;
-            pBody.CopyTo(o, 14);
-            return o;
+            frame[0] = (byte)(length >> 24); frame[1] = (byte)(length >> 16); frame[2] = (byte)(length >> 8); frame[3] = (byte)length;
+            frame[4] = (byte)(pSessionId >> 8); frame[5] = (byte)pSessionId;
+            frame[6] = pByte2; frame[7] = pByte3; frame[9] = pSType;
+            frame[10] = (byte)(pSystemBytes >> 24); frame[11] = (byte)(pSystemBytes >> 16); frame[12] = (byte)(pSystemBytes >> 8); frame[13] = (byte)pSystemBytes;
+            pBody.CopyTo(frame, 14);
+            return frame;
         }
 
         private bool Send(byte[] pFrame)

@@ -70,7 +70,7 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
 
         private static byte[] ValueBytes(string pItemType, string pValue)
         {
-            byte[] o;
+            byte[] bytes;
             switch (pItemType)
             {
                 case MessageNode.ITEM_TYPE_BINARY:
@@ -79,18 +79,18 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
                 case MessageNode.ITEM_TYPE_BOOLEAN:
                     string tUpper = pValue.ToUpper();
                     return new byte[] { (byte)(tUpper == "TRUE" || tUpper == "YES" ? 1 : 0) };
-                case MessageNode.ITEM_TYPE_INT2: o = BitConverter.GetBytes(short.Parse(pValue)); break;
-                case MessageNode.ITEM_TYPE_INT4: o = BitConverter.GetBytes(int.Parse(pValue)); break;
-                case MessageNode.ITEM_TYPE_INT8: o = BitConverter.GetBytes(long.Parse(pValue)); break;
-                case MessageNode.ITEM_TYPE_UINT2: o = BitConverter.GetBytes(ushort.Parse(pValue)); break;
-                case MessageNode.ITEM_TYPE_UINT4: o = BitConverter.GetBytes(uint.Parse(pValue)); break;
-                case MessageNode.ITEM_TYPE_UINT8: o = BitConverter.GetBytes(ulong.Parse(pValue)); break;
-                case MessageNode.ITEM_TYPE_FLOAT4: o = BitConverter.GetBytes(float.Parse(pValue)); break;
-                default: o = BitConverter.GetBytes(double.Parse(pValue)); break;
+                case MessageNode.ITEM_TYPE_INT2: bytes = BitConverter.GetBytes(short.Parse(pValue)); break;
+                case MessageNode.ITEM_TYPE_INT4: bytes = BitConverter.GetBytes(int.Parse(pValue)); break;
+                case MessageNode.ITEM_TYPE_INT8: bytes = BitConverter.GetBytes(long.Parse(pValue)); break;
+                case MessageNode.ITEM_TYPE_UINT2: bytes = BitConverter.GetBytes(ushort.Parse(pValue)); break;
+                case MessageNode.ITEM_TYPE_UINT4: bytes = BitConverter.GetBytes(uint.Parse(pValue)); break;
+                case MessageNode.ITEM_TYPE_UINT8: bytes = BitConverter.GetBytes(ulong.Parse(pValue)); break;
+                case MessageNode.ITEM_TYPE_FLOAT4: bytes = BitConverter.GetBytes(float.Parse(pValue)); break;
+                default: bytes = BitConverter.GetBytes(double.Parse(pValue)); break;
             }
             if (BitConverter.IsLittleEndian)
-                Array.Reverse(o);
-            return o;
+                Array.Reverse(bytes);
+            return bytes;
         }
 
         /// <summary>
@@ -151,24 +151,24 @@ namespace WELVOBEX.Tools.BasisSECSSimulator.Processor
 
         private static string ValueText(int pRow, byte[] pData, int pIndex)
         {
-            byte[] o = new byte[Sizes[pRow]];
-            Array.Copy(pData, pIndex, o, 0, o.Length);
+            byte[] bytes = new byte[Sizes[pRow]];
+            Array.Copy(pData, pIndex, bytes, 0, bytes.Length);
             if (BitConverter.IsLittleEndian)
-                Array.Reverse(o);
+                Array.Reverse(bytes);
             switch (SecsNames[pRow])
             {
-                case "B": return "0x" + o[0].ToString("X2");
-                case "BOOLEAN": return o[0] != 0 ? "TRUE" : "FALSE";
-                case "U1": return o[0].ToString();
-                case "I1": return ((sbyte)o[0]).ToString();
-                case "I2": return BitConverter.ToInt16(o, 0).ToString();
-                case "I4": return BitConverter.ToInt32(o, 0).ToString();
-                case "I8": return BitConverter.ToInt64(o, 0).ToString();
-                case "U2": return BitConverter.ToUInt16(o, 0).ToString();
-                case "U4": return BitConverter.ToUInt32(o, 0).ToString();
-                case "U8": return BitConverter.ToUInt64(o, 0).ToString();
-                case "F4": return BitConverter.ToSingle(o, 0).ToString();
-                default: return BitConverter.ToDouble(o, 0).ToString();
+                case "B": return "0x" + bytes[0].ToString("X2");
+                case "BOOLEAN": return bytes[0] != 0 ? "TRUE" : "FALSE";
+                case "U1": return bytes[0].ToString();
+                case "I1": return ((sbyte)bytes[0]).ToString();
+                case "I2": return BitConverter.ToInt16(bytes, 0).ToString();
+                case "I4": return BitConverter.ToInt32(bytes, 0).ToString();
+                case "I8": return BitConverter.ToInt64(bytes, 0).ToString();
+                case "U2": return BitConverter.ToUInt16(bytes, 0).ToString();
+                case "U4": return BitConverter.ToUInt32(bytes, 0).ToString();
+                case "U8": return BitConverter.ToUInt64(bytes, 0).ToString();
+                case "F4": return BitConverter.ToSingle(bytes, 0).ToString();
+                default: return BitConverter.ToDouble(bytes, 0).ToString();
             }
         }
     }
