@@ -20,13 +20,13 @@ namespace SecsDriver
         private Config config;
         private ushort deviceId;
 
-        internal event ByteSinks.SystemBytesSink SelectRequestReceived;
+        internal event SelectRequestHandler SelectRequestReceived;
 
-        internal event ByteHandlers.SystemBytesHandler SelectResponseReceived;
+        internal event SelectResponseHandler SelectResponseReceived;
 
-        internal event SystemBytesCallbacks.SystemBytesCallback LinkTestRequestReceived;
+        internal event LinkTestRequestHandler LinkTestRequestReceived;
 
-        internal event ByteActions.SystemBytesAction LinkTestResponseReceived;
+        internal event LinkTestResponseHandler LinkTestResponseReceived;
 
         public event UnrecognizedEventHandler UnrecognizedDevice;
 
