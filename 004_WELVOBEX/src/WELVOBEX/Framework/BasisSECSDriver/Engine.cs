@@ -61,7 +61,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver
         private SECSMessage m_oT5LinkTestReq;
         private SECSMessage m_oSelectReq;
         private SECSMessage m_oS9Fx;
-        private SECSMessage m_oS9S7;
+        private SECSMessage m_oS9F7;
 
         private System.Timers.Timer m_tmLinkTest;
         private System.Timers.Timer m_tmT5;
@@ -171,7 +171,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver
             this.m_oT5LinkTestReq = null;
             this.m_oSelectReq = null;
             this.m_oS9Fx = null;
-            this.m_oS9S7 = null;
+            this.m_oS9F7 = null;
             this.m_oSendSync = null;
             this.m_oResSync = null;
             this.m_oConfig = null;
@@ -447,7 +447,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver
                 }
 
                 //Halt Equipment Communications
-                SendMessage(m_oS9S7, getNextSeparateSystemByte());
+                SendMessage(m_oS9F7, getNextSeparateSystemByte());
 
                 // timer stop
                 this.m_tmLinkTest.Stop();
@@ -541,14 +541,14 @@ namespace WELVOBEX.Framework.BasisSECSDriver
             this.m_oSelectReq.Header = new Header("S6F1", 0, 0, false);
             this.m_oSelectReq.DataBlock = new DataBlock(this.Config);
 
-            this.m_oS9S7 = new SECSMessage();
-            m_oS9S7.SetEngineConfig(this.Config);
-            this.m_oS9S7.Header = new Header("S9F7", 0, 0, false);
-            this.m_oS9S7.DataBlock = new DataBlock(this.Config);
+            this.m_oS9F7 = new SECSMessage();
+            m_oS9F7.SetEngineConfig(this.Config);
+            this.m_oS9F7.Header = new Header("S9F7", 0, 0, false);
+            this.m_oS9F7.DataBlock = new DataBlock(this.Config);
 
-            this.m_oS9S7.Header.GetData()[4] = 0xFF;
-            this.m_oS9S7.Header.GetData()[5] = 0xFF;
-            this.m_oS9S7.Header.GetData()[9] = 9;
+            this.m_oS9F7.Header.GetData()[4] = 0xFF;
+            this.m_oS9F7.Header.GetData()[5] = 0xFF;
+            this.m_oS9F7.Header.GetData()[9] = 9;
 
             if (this.m_tmLinkTest != null)
             {
@@ -1337,7 +1337,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver
         /// <summary>
         /// Link Test 주기(LinkSystem)
         /// </summary>
-        private void LinkTestTimer_Elapsed(object o, ElapsedEventArgs e)
+        private void LinkTestTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             if (this.DriverState != eDriverState.DisConnected)
             {
@@ -1357,12 +1357,12 @@ namespace WELVOBEX.Framework.BasisSECSDriver
         /// <summary>
         /// T3 Timeout
         /// </summary>
-        private void T3Timer_Elapsed(object pMsg, ElapsedEventArgs e)
+        private void T3Timer_Elapsed(object pTimer, ElapsedEventArgs e)
         {
-            ((SecsDriverTimers.SecsMessageTimer)pMsg).Stop();
+            ((SecsDriverTimers.SecsMessageTimer)pTimer).Stop();
             lock (m_oResSync)
             {
-                this.m_alSendMsgWaitQueue.Remove(pMsg);
+                this.m_alSendMsgWaitQueue.Remove(pTimer);
             }
 
             if (this.DriverState != eDriverState.Selected)
@@ -1390,9 +1390,9 @@ namespace WELVOBEX.Framework.BasisSECSDriver
                 }
             }
 
-            Header h = ((SecsDriverTimers.SecsMessageTimer)pMsg).GetMessage().Header;
+            Header h = ((SecsDriverTimers.SecsMessageTimer)pTimer).GetMessage().Header;
 
-            ((SecsDriverTimers.SecsMessageTimer)pMsg).SetMessage(null);
+            ((SecsDriverTimers.SecsMessageTimer)pTimer).SetMessage(null);
 
             if (this.Config.AutoSendS9Fx)
             {
@@ -1425,7 +1425,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver
         /// <summary>
         /// T5 Timeout(Active)
         /// </summary>
-        private void T5Timer_Elapsed(object o, ElapsedEventArgs e)
+        private void T5Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             if (this.DriverState != eDriverState.DisConnected)
             {
@@ -1449,7 +1449,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver
         /// <summary>
         ///  T6 Timeout(LinkSystem)
         /// </summary>
-        private void T6Timer_Elapsed(object o, ElapsedEventArgs e)
+        private void T6Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             this.m_tmT6.Stop();
 
@@ -1466,7 +1466,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver
                 }
             }
 
-            SendMessage(m_oS9S7, getNextSeparateSystemByte());
+            SendMessage(m_oS9F7, getNextSeparateSystemByte());
 
             if (this.Config.ConnectionType == Config.eConnectionType.Active)
             {
@@ -1482,7 +1482,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver
         /// <summary>
         /// T7 Timeout(Passive)
         /// </summary>
-        private void T7Timer_Elapsed(object pMsg, ElapsedEventArgs e)
+        private void T7Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             this.m_tmT7.Stop();
 
@@ -1509,7 +1509,7 @@ namespace WELVOBEX.Framework.BasisSECSDriver
         /// <summary>
         /// T8 Timeout(LinkSystem)
         /// </summary>
-        private void T8Timer_Elapsed(object pMsg, ElapsedEventArgs e)
+        private void T8Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             this.m_tmT8.Stop();
 
