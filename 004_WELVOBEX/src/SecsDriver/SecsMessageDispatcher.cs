@@ -100,7 +100,7 @@ namespace SecsDriver
                 }
                 else
                 {
-                    stream = Convert.ToByte(data[6]);
+                    stream = data[6];
                     replyExpected = false;
                 }
                 function = data[7];
@@ -319,8 +319,7 @@ namespace SecsDriver
             else
             {
                 result = null;
-                ushort index = 0;
-                for (index = 0; index < candidates.Count; index = (ushort)(index + 1))
+                for (ushort index = 0; index < candidates.Count; index++)
                 {
                     result = (SECSMessage)candidates[index];
                     // Position selects which side this driver is on. Definitions with the
@@ -391,8 +390,7 @@ namespace SecsDriver
             else
             {
                 result = null;
-                ushort index = 0;
-                for (index = 0; index < candidates.Count; index = (ushort)(index + 1))
+                for (ushort index = 0; index < candidates.Count; index++)
                 {
                     result = (SECSMessage)candidates[index];
                     if (config.Position == 0)
