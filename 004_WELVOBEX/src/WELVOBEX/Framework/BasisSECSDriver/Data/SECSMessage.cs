@@ -676,12 +676,12 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data
             // The copy gets only Header and DataBlock. mConfig and MessageType are not carried
             // over, so the clone has no engine config and MessageType is DefineMessage. A null
             // Header or DataBlock throws NullReferenceException here.
-            SECSMessage o = new SECSMessage();
+            SECSMessage clone = new SECSMessage();
 
-            o.Header = Header.Clone();
-            o.DataBlock = DataBlock.Clone();
+            clone.Header = Header.Clone();
+            clone.DataBlock = DataBlock.Clone();
                 
-            return o;
+            return clone;
         }
 
         /// <summary>

@@ -963,16 +963,16 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct
         /// </summary>
         public DataBlock Clone()
         {
-            DataBlock ss = new DataBlock(GetOwnerConfig());
-            ss.sLogListBody.Append(sLogListBody.ToString());
-            ss.sLogListHeader.Append(sLogListHeader.ToString());
+            DataBlock clone = new DataBlock(GetOwnerConfig());
+            clone.sLogListBody.Append(sLogListBody.ToString());
+            clone.sLogListHeader.Append(sLogListHeader.ToString());
             // Copies through GetSecs1Bytes, which returns the raw list even when SECS-I logging is
             // off. Secs1Data would return null in that case.
-            ss.MsgData.AddRange(GetSecs1Bytes());
-            ss.dataItem = dataItem.Clone();
-            ss.MemoryData = MemoryData;
+            clone.MsgData.AddRange(GetSecs1Bytes());
+            clone.dataItem = dataItem.Clone();
+            clone.MemoryData = MemoryData;
 
-            return ss;
+            return clone;
         }
 
         /// <summary>

@@ -88,17 +88,17 @@ namespace WELVOBEX.Framework.BasisSECSDriver.Data.Struct.DataEntity
 
         internal DataItem Clone()
         {
-            DataItem o = new DataItem(this.dataType, this.defineLength,
+            DataItem clone = new DataItem(this.dataType, this.defineLength,
                 this.isFixed, this.dataName);
             // Copies the stored length, which the constructor would otherwise reset from the
             // defined length or leave at zero.
-            o.SetLength(this.GetLength());
+            clone.SetLength(this.GetLength());
 
             // Children are cloned recursively, so the copy shares no nodes with the source.
-            foreach (DataItem ad in children)
-                o.AddChild(ad.Clone());
+            foreach (DataItem child in children)
+                clone.AddChild(child.Clone());
 
-            return o;
+            return clone;
         }
 
         internal void AddChild(DataItem o)
