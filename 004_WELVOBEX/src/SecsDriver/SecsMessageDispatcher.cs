@@ -20,13 +20,13 @@ namespace SecsDriver
         private Config config;
         private ushort deviceId;
 
-        internal event SelectRequestHandler SelectRequestReceived;
+        internal event ControlFrameHandler SelectRequestReceived;
 
-        internal event SelectResponseHandler SelectResponseReceived;
+        internal event ControlFrameHandler SelectResponseReceived;
 
-        internal event LinkTestRequestHandler LinkTestRequestReceived;
+        internal event ControlFrameHandler LinkTestRequestReceived;
 
-        internal event LinkTestResponseHandler LinkTestResponseReceived;
+        internal event ControlFrameHandler LinkTestResponseReceived;
 
         public event UnrecognizedEventHandler UnrecognizedDevice;
 

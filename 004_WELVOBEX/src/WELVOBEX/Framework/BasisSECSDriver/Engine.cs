@@ -354,12 +354,12 @@ namespace WELVOBEX.Framework.BasisSECSDriver
 
                 this.m_oSecsDriver = null;
                 this.m_oSecsDriver = new SecsDriver.SecsMessageDispatcher(pCustomerSecsDriver, this.Config);
-                this.m_oSecsDriver.LinkTestRequestReceived += new SecsDriver.LinkTestRequestHandler(HandleLinkTestRequest);
-                this.m_oSecsDriver.LinkTestResponseReceived += new SecsDriver.LinkTestResponseHandler(HandleLinkTestResponse);
+                this.m_oSecsDriver.LinkTestRequestReceived += new SecsDriver.ControlFrameHandler(HandleLinkTestRequest);
+                this.m_oSecsDriver.LinkTestResponseReceived += new SecsDriver.ControlFrameHandler(HandleLinkTestResponse);
                 this.m_oSecsDriver.PrimaryMessageReceived += new MessageEventHandler(HandlePrimaryMessage);
                 this.m_oSecsDriver.S9FxReceived += new RecivedS9FxEventHandler(HandleS9Fx);
-                this.m_oSecsDriver.SelectRequestReceived += new SecsDriver.SelectRequestHandler(HandleSelectRequest);
-                this.m_oSecsDriver.SelectResponseReceived += new SecsDriver.SelectResponseHandler(HandleSelectResponse);
+                this.m_oSecsDriver.SelectRequestReceived += new SecsDriver.ControlFrameHandler(HandleSelectRequest);
+                this.m_oSecsDriver.SelectResponseReceived += new SecsDriver.ControlFrameHandler(HandleSelectResponse);
                 this.m_oSecsDriver.UnrecognizedDevice += new UnrecognizedEventHandler(HandleUnrecognizedDevice);
                 this.m_oSecsDriver.UnrecognizedStream += new UnrecognizedEventHandler(HandleUnrecognizedStream);
                 this.m_oSecsDriver.UnrecognizedFunction += new UnrecognizedEventHandler(HandleUnrecognizedFunction);
